@@ -1,0 +1,63 @@
+using System;
+using UnityEngine;
+
+
+/// <summary>
+/// Per-state display objects for a button; serializable so the five slots can be assigned in the
+/// inspector and read or replaced by state through the indexer.
+/// </summary>
+[Serializable]
+public class CStateObjects {
+	public enum EState {
+		STATE_DISABLED,
+		STATE_NORMAL,
+		STATE_OVER,
+		STATE_PRESSED,
+		STATE_ALERT,
+		/// <summary>
+		/// Count marker, not a real state: the indexer returns null for it and ignores assignments.
+		/// </summary>
+		STATE_EOL
+	}
+
+	public GameObject m_Disabled;
+	public GameObject m_Normal;
+	public GameObject m_Over;
+	public GameObject m_Pressed;
+	public GameObject m_Alert;
+
+	public GameObject this[EState eState] {
+		get {
+			switch(eState){
+				case EState.STATE_DISABLED: return m_Disabled;
+				case EState.STATE_NORMAL: return m_Normal;
+				case EState.STATE_OVER: return m_Over;
+				case EState.STATE_PRESSED: return m_Pressed;
+				case EState.STATE_ALERT: return m_Alert;
+				default: return null;
+			}
+		}
+
+		// Setting an unlisted state such as STATE_EOL is silently dropped, leaving every slot
+		// unchanged.
+		set {
+			switch(eState){
+			case EState.STATE_DISABLED:
+				m_Disabled = value;
+				break;
+			case EState.STATE_NORMAL:
+				m_Normal = value;
+				break;
+			case EState.STATE_OVER:
+				m_Over = value;
+				break;
+			case EState.STATE_PRESSED:
+				m_Pressed = value;
+				break;
+			case EState.STATE_ALERT:
+				m_Alert = value;
+				break;
+			}
+		}
+	}
+}

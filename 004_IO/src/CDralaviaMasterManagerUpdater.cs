@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class CDralaviaMasterManagerUpdater : MonoBehaviour
+{
+    private void Awake()
+    {
+        // Keeps the updater alive across scene loads, so managers keep getting per-frame calls
+        // after a level change.
+        DontDestroyOnLoad( this );
+        Screen.sleepTimeout = 300;
+    }
+
+    private void Update()
+    {
+        CDralaviaMasterManager.Instance.OnUpdate();
+    }
+
+    private void LateUpdate()
+    {
+        CDralaviaMasterManager.Instance.OnLateUpdate();
+    }
+
+    private void OnEnable()
+    {
+		// Warns if something other than this class changed the sleep timeout while the updater was
+		// disabled.
+		if( Screen.sleepTimeout != 300 )
+        	CDralaviaDebug.LogWarning("SleepTimout was resettet, that should never happen! (From " + Screen.sleepTimeout + " to " + 300 + ")");
+		Screen.sleepTimeout = 300;
+    }
+
+    private void OnDisable()
+    {
+    }
+
+    private void OnApplicationQuit()
+    {
+        CDralaviaMasterManager.Instance.OnApplicationQuit();
+    }
+
+    /// <summary>
+    /// Only frees assets and logs; the string argument is never read.
+    /// </summary>
+    public void LowMemoryWarning(string _AppleSuxxBigTime)
+    {
+        CDralaviaDebug.LogWarning("LowMemoryWarning received!");
+        AsyncOperation async = Resources.UnloadUnusedAssets();
+        CDralaviaDebug.LogWarning("Called Resources.UnloadUnusedAssets()");
+    }
+}
