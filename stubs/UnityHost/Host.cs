@@ -1,0 +1,188 @@
+// Stands in for the Unity player: runs the frames and turns typed commands into the mouse and
+// keyboard input Unity would deliver; `show` prints what the renderer would draw.
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+namespace GemsMatch3Host
+{
+    public static class Host
+    {
+        /// <summary>Frames wait for real time (the program); tests run them back to back.</summary>
+        public static bool RealTime;
+        /// <summary>Where `show` writes.</summary>
+        public static TextWriter Out = Console.Out;
+
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+        static double nextFrame;
+
+        /// <summary>Registers the levels and loads level 0, as the player does at launch.</summary>
+        public static void Start()
+        {
+            Scenes.Register();
+            EngineHost.LoadLevel(0);
+        }
+
+        /// <summary>One frame, then the Windows Forms pump (the options dialog is a real window).</summary>
+        public static void Step()
+        {
+            if (EngineHost.QuitRequested) return;
+            EngineHost.Step();
+            System.Windows.Forms.Application.DoEvents();
+            if (!RealTime) return;
+            int rate = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
+            nextFrame = Math.Max(nextFrame + 1.0 / rate, clock.Elapsed.TotalSeconds - 0.25);
+            double wait = nextFrame - clock.Elapsed.TotalSeconds;
+            if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+        }
+
+        public static void Steps(int frames)
+        {
+            for (int i = 0; i < frames && !EngineHost.QuitRequested; i++) Step();
+        }
+
+        /// <summary>Quits as Application.Quit does: OnApplicationQuit runs, so the managers save.</summary>
+        public static void Quit()
+        {
+            if (!EngineHost.QuitRequested) EngineHost.Quit();
+        }
+
+        /// <summary>Runs one typed command, stepping the frames its input needs. Returns false on `quit`.</summary>
+        public static bool Run(string line)
+        {
+            string[] a = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0) return true;
+            string arg = a.Length > 1 ? a[1].Trim() : "";
+            switch (a[0])
+            {
+                case "click": Mouse(arg, 0, true); Step(); Mouse(arg, 0, false); Step(); break;
+                case "down": Mouse(arg, 0, true); Step(); break;
+                case "move": Mouse(arg, -1, false); Step(); break;
+                case "up": Mouse(arg, 0, false); Step(); break;
+                case "rclick": Mouse(arg, 1, true); Steps(5); Mouse(arg, 1, false); Step(); break;
+                case "key": Key(arg); break;
+                case "type": EngineHost.TypeText(arg.Replace("\\b", "\b")); Step(); break;
+                case "ui": Ui(arg); Step(); break;
+                case "wait": Steps((int)Math.Ceiling(Num(arg) * Rate)); break;
+                case "show": Show(arg); break;
+                case "quit": Quit(); return false;
+                default: Out.WriteLine("unknown command: " + line); break;
+            }
+            return !EngineHost.QuitRequested;
+        }
+
+        static int Rate { get { return Application.targetFrameRate > 0 ? Application.targetFrameRate : 60; } }
+
+        static float Num(string s)
+        {
+            return float.Parse(s, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Moves the mouse to world x,y (through the main camera) and sets a button (-1: none).</summary>
+        static void Mouse(string arg, int button, bool down)
+        {
+            string[] p = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            EngineHost.SetMousePosition(WorldToScreen(Num(p[0]), Num(p[1])));
+            if (button >= 0) EngineHost.SetMouseButton(button, down);
+        }
+
+        /// <summary>The screen pixel an orthographic main camera shows world x,y at.</summary>
+        public static Vector3 WorldToScreen(float x, float y)
+        {
+            Camera cam = Camera.main;
+            Vector3 c = cam.transform.position;
+            float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
+            return new Vector3((x - c.x + w) / (2 * w) * Screen.width, (y - c.y + h) / (2 * h) * Screen.height, 0);
+        }
+
+        /// <summary>`key Return` or `key ctrl+O`: held for one frame, released on the next.</summary>
+        static void Key(string arg)
+        {
+            bool ctrl = arg.StartsWith("ctrl+", StringComparison.OrdinalIgnoreCase);
+            KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), ctrl ? arg.Substring(5) : arg, true);
+            if (ctrl) EngineHost.SetKey(KeyCode.LeftControl, true);
+            EngineHost.SetKey(key, true);
+            Step();
+            EngineHost.SetKey(key, false);
+            if (ctrl) EngineHost.SetKey(KeyCode.LeftControl, false);
+            Step();
+        }
+
+        /// <summary>A UI button's click: calls execute() on the object's button script.</summary>
+        static void Ui(string path)
+        {
+            GameObject go = Find(path);
+            if (go == null) { Out.WriteLine("no active object " + path); return; }
+            foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = b.GetType().GetMethod("execute", BindingFlags.Public | BindingFlags.Instance);
+                if (m != null) { m.Invoke(b, null); return; }
+            }
+            Out.WriteLine(path + " has no UI button");
+        }
+
+        /// <summary>An active object by path or, failing that, by name anywhere.</summary>
+        public static GameObject Find(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go != null) return go;
+            foreach (GameObject root in EngineHost.RootObjects)
+            {
+                if (!root.activeInHierarchy) continue;
+                Transform t = Search(root.transform, path);
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        static Transform Search(Transform t, string name)
+        {
+            if (t.name == name) return t;
+            foreach (Transform c in t)
+            {
+                if (!c.gameObject.activeSelf) continue;
+                Transform r = Search(c, name);
+                if (r != null) return r;
+            }
+            return null;
+        }
+
+        /// <summary>Prints the active objects under path (all when empty): position, text, sprite alpha.</summary>
+        public static void Show(string path)
+        {
+            StringBuilder sb = new StringBuilder();
+            if (path.Length > 0)
+            {
+                GameObject go = Find(path);
+                if (go == null) sb.AppendLine("no active object " + path);
+                else Describe(go.transform, 0, sb);
+            }
+            else
+            {
+                foreach (GameObject root in EngineHost.RootObjects)
+                    if (root.activeInHierarchy) Describe(root.transform, 0, sb);
+            }
+            Out.Write(sb.ToString());
+            Out.Flush();
+        }
+
+        static void Describe(Transform t, int depth, StringBuilder sb)
+        {
+            Vector3 p = t.position;
+            sb.Append(' ', depth * 2).Append(t.name)
+              .Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##}, {2:0.##})", p.x, p.y, p.z));
+            TextMesh text = t.GetComponent<TextMesh>();
+            if (text != null) sb.Append(" \"").Append(text.text).Append('"');
+            SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
+            if (sprite != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " alpha {0:0.##}", sprite.color.a));
+            sb.AppendLine();
+            foreach (Transform c in t)
+                if (c.gameObject.activeSelf) Describe(c, depth + 1, sb);
+        }
+    }
+}
