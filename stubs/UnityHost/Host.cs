@@ -126,16 +126,18 @@ namespace GemsMatch3Host
             Out.WriteLine(path + " has no UI button");
         }
 
-        /// <summary>An active object by path or, failing that, by name anywhere.</summary>
+        /// <summary>An active object by path from a root or, failing that, by a path starting anywhere.</summary>
         public static GameObject Find(string path)
         {
             GameObject go = GameObject.Find(path);
             if (go != null) return go;
+            string[] p = path.Split(new[] { '/' }, 2);
             foreach (GameObject root in EngineHost.RootObjects)
             {
                 if (!root.activeInHierarchy) continue;
-                Transform t = Search(root.transform, path);
-                if (t != null) return t.gameObject;
+                Transform t = Search(root.transform, p[0]);
+                if (t != null && p.Length > 1) t = t.Find(p[1]);
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
             return null;
         }
