@@ -277,8 +277,9 @@ public class CDataStorage
         CDataHeader DataHeader = GetDataHeaderForId(_BlockId);
         CDataBlock CurrentBlock = GetStartBlockForHeader(DataHeader);
 
-        // Size and version are kept in the header even when no block content changes, but only a
-        // dirty header is saved.
+        // A new size or version makes the header dirty even when no block content changes, since
+        // only a dirty header is saved.
+        if (DataHeader.DataSize != _Data.Length || DataHeader.m_Version != _Version) DataHeader.IsDirty = true;
         DataHeader.DataSize = _Data.Length;        
         DataHeader.m_Version = _Version;
 
