@@ -28,7 +28,8 @@ public class CDralaviaFileLoader : CSingleton<CDralaviaFileLoader>
             throw new FileNotFoundException("No resource " + resourceName + " for " + _AssetPath);
 
         Dralavia.Xml.XmlDocument document = new Dralavia.Xml.XmlDocument();
-        document.LoadXml(asset.text);
+        // The text keeps a UTF-8 byte order mark of the file, which the XML parser refuses.
+        document.LoadXml(asset.text.TrimStart('\uFEFF'));
         return document;
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using UnityEngine;
 using Xunit;
 
 namespace IO.Tests
@@ -9,9 +10,10 @@ namespace IO.Tests
     public class RecManager : CDralaviaManagerBase
     {
         public static List<string> Calls = new List<string>();
+        public static List<float> Elapsed = new List<float>();
         protected override void OnAddManager() { Calls.Add("add " + Name); }
         protected override void OnRemoveManager() { Calls.Add("remove " + Name); }
-        protected override void OnUpdateManager(float aTimeElapsed) { Calls.Add("update " + Name + " " + aTimeElapsed); }
+        protected override void OnUpdateManager(float aTimeElapsed) { Calls.Add("update " + Name); Elapsed.Add(aTimeElapsed); }
     }
 
     public class SubManager : RecManager { }
@@ -53,14 +55,20 @@ namespace IO.Tests
             Assert.Equal(new[] { "add a", "add b" }, RecManager.Calls);
             Assert.Equal("b", mm.Get<SpawningManager>().Name);
 
+            // The MasterManagerUpdater object drives the managers each frame.
+            EngineHost.Step();
             RecManager.Calls.Clear();
-            mm.OnUpdate();
-            // Same elapsed time for all, in order of adding; "late" was added during the update and
-            // only joins the next frame.
-            Assert.Equal(3, RecManager.Calls.Count);
-            string elapsed = RecManager.Calls[0].Substring("update a ".Length);
-            Assert.Equal(new[] { "update a " + elapsed, "update b " + elapsed, "add late" }, RecManager.Calls);
-            Assert.Equal("late", mm.Get<SubManager>().Name);
+            RecManager.Elapsed.Clear();
+            Time.timeScale = 0.5f;
+            EngineHost.Step();
+            Time.timeScale = 1f;
+            // Same elapsed (scaled) time for all, in order of adding; "late" was added during the
+            // first frame's update and joined this one.
+            Assert.Equal(new[] { "update a", "update b", "update late" }, RecManager.Calls);
+            foreach (float elapsed in RecManager.Elapsed)
+                Assert.Equal(0.5f / 60f, elapsed, 4);
+            Assert.Equal(0.5f / 60f, CUtils.DeltaTime, 4);
+            Assert.Equal(1f / 60f, CUtils.DeltaTimeUnaffected, 4);
 
             RecManager.Calls.Clear();
             Assert.True(mm.RemoveManager("a"));
@@ -190,6 +198,26 @@ namespace IO.Tests
             reloaded.Language = "de";
             Assert.Equal("###de(11)", reloaded.Get(11));
             Assert.Equal("Servus {0}", reloaded.Get(10));
+        }
+
+        [Fact]
+        public void LocaXmlIOReadsTheTextsResource()
+        {
+            // Only the loader finds it: the asset path is not a file relative to the working folder.
+            Directory.CreateDirectory(Path.Combine(m_Dir, "Assets/Resources/Xml"));
+            File.WriteAllText(Path.Combine(m_Dir, "Assets/Resources/Xml/texts.xml"), File.ReadAllText(WriteTexts()), new UTF8Encoding(true));
+            EngineHost.AssetsRoot = m_Dir;
+            CDralaviaLocaXmlIO.XmlPath = "Assets/Resources/Xml/texts.xml";
+            try
+            {
+                CDralaviaLocaXmlIO loca = new CDralaviaLocaXmlIO();
+                loca.Language = "de";
+                Assert.Equal("Nur deutsch", loca.Get(9));
+            }
+            finally
+            {
+                EngineHost.AssetsRoot = null;
+            }
         }
 
         [Fact]
