@@ -1,6 +1,4 @@
 using System;
-using PRG_CommonUnity;
-using PRG_PuzzleAdventure;
 using UnityEngine;
 
 class CM3AudioHandler

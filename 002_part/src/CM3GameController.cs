@@ -95,7 +95,7 @@ public class CM3GameController : CDralaviaManagerBase
 	
 	protected override void OnAddManager()
 	{
-		CAudioManager .Instance.Play("msc_m3_jeweled",PlayType.EXCLUSIVE);
+		CAudioManager .Instance.Play("msc_m3_jeweled",PlayType.Loop);
 		InitJewelPools();
 		TheBoard = GameObject.Find("ScenePrefab/TheBoard/GameObject/PlayObjects").transform;
 		boardSize = CM3Globals.boardSize;

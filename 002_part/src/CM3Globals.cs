@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using ELVIREN.CommonUnity.Data;
-using ELVIREN.CommonUnity.Audio;
 
 
 /// <summary>
@@ -45,6 +43,8 @@ class CM3Globals
     public static int pointsPerSecond = 100;
 
     public static int highscoreNameLength = 8;
+
+    public const int direction_left = 1, direction_right = 2, direction_down = 3, direction_up = 4;
 
 
     /// <summary>

@@ -17,13 +17,13 @@ public partial class CM3OptionForm : Form
         // The handlers are already wired, so a change here fires CheckedChanged and writes the
         // same mute state back.
         this.musicCheckBox.Checked = !CAudioManager.Instance.GetCategoryMute(AudioCategory.Music);
-        this.sfxCheckBox.Checked = !CAudioManager.Instance.GetCategoryMute(AudioCategory.Sfx);
-        this.speechCheckBox.Checked = !CAudioManager.Instance.GetCategoryMute(AudioCategory.Voice);
+        this.sfxCheckBox.Checked = !CAudioManager.Instance.GetCategoryMute(AudioCategory.SoundEffects);
+        this.speechCheckBox.Checked = !CAudioManager.Instance.GetCategoryMute(AudioCategory.Speech);
         // Category volumes run from 0 to 1 and the trackbars from 0 to 100. The cast truncates, so
         // 0.755 becomes 75. A stored volume outside 0 to 1 makes the Value setter throw.
-        this.sfxTrackbar.Value = (int)(CAudioManager.Instance.GetCategoryVolume(AudioCategory.Sfx) * 100);
+        this.sfxTrackbar.Value = (int)(CAudioManager.Instance.GetCategoryVolume(AudioCategory.SoundEffects) * 100);
         this.mscTrackBar.Value = (int)(CAudioManager.Instance.GetCategoryVolume(AudioCategory.Music) * 100);
-        this.speechTrackBar.Value = (int)(CAudioManager.Instance.GetCategoryVolume(AudioCategory.Voice) * 100);
+        this.speechTrackBar.Value = (int)(CAudioManager.Instance.GetCategoryVolume(AudioCategory.Speech) * 100);
     }
 
     public void RefreshData()
@@ -45,12 +45,12 @@ public partial class CM3OptionForm : Form
             CM3Globals.playTime = (int)this.playTimeComboBox.SelectedItem;
 
         CAudioManager.Instance.SetCategoryMute(AudioCategory.Music, !musicCheckBox.Checked);
-        CAudioManager.Instance.SetCategoryMute(AudioCategory.Sfx, !sfxCheckBox.Checked);
-        CAudioManager.Instance.SetCategoryMute(AudioCategory.Voice, !speechCheckBox.Checked);
+        CAudioManager.Instance.SetCategoryMute(AudioCategory.SoundEffects, !sfxCheckBox.Checked);
+        CAudioManager.Instance.SetCategoryMute(AudioCategory.Speech, !speechCheckBox.Checked);
         // Maps the 0 to 100 slider back to 0 to 1, so 40 becomes 0.4.
         CAudioManager.Instance.SetCategoryVolume(AudioCategory.Music, mscTrackBar.Value / 100f);
-        CAudioManager.Instance.SetCategoryVolume(AudioCategory.Sfx, sfxTrackbar.Value / 100f);
-        CAudioManager.Instance.SetCategoryVolume(AudioCategory.Voice, speechTrackBar.Value / 100f);
+        CAudioManager.Instance.SetCategoryVolume(AudioCategory.SoundEffects, sfxTrackbar.Value / 100f);
+        CAudioManager.Instance.SetCategoryVolume(AudioCategory.Speech, speechTrackBar.Value / 100f);
         UnityEngine.Screen.fullScreen = this.preFullscreen;
         CM3GameController.Instance.ResetGame();
         CM3OptionManager.Instance.disposeDialog = true;
@@ -83,10 +83,10 @@ public partial class CM3OptionForm : Form
         // Any other value keeps the current image, which starts as logo1.
         switch (l)
         {
-            case Logo.CYDAVAN:
+            case Logo.BG_MELVINIX:
                 this.logo.Image = GemsMatch3.Properties.Resources.logo1;
                 break;
-            case Logo.ZENVALIO:
+            case Logo.BG_GIS_CHEM:
                 this.logo.Image = GemsMatch3.Properties.Resources.logo2;
                 break;
         }
@@ -102,12 +102,12 @@ public partial class CM3OptionForm : Form
 
     private void sfxTrackbar_Scroll(object sender, System.EventArgs e)
     {
-        CAudioManager.Instance.SetCategoryVolume(AudioCategory.Sfx, sfxTrackbar.Value / 100f);
+        CAudioManager.Instance.SetCategoryVolume(AudioCategory.SoundEffects, sfxTrackbar.Value / 100f);
     }
 
     private void speechTrackBar_Scroll(object sender, System.EventArgs e)
     {
-        CAudioManager.Instance.SetCategoryVolume(AudioCategory.Voice, speechTrackBar.Value / 100f);
+        CAudioManager.Instance.SetCategoryVolume(AudioCategory.Speech, speechTrackBar.Value / 100f);
     }
 
     private void musicCheckBox_CheckedChanged(object sender, System.EventArgs e)
@@ -117,11 +117,11 @@ public partial class CM3OptionForm : Form
 
     private void sfxCheckBox_CheckedChanged(object sender, System.EventArgs e)
     {
-        CAudioManager.Instance.SetCategoryMute(AudioCategory.Sfx, !sfxCheckBox.Checked);
+        CAudioManager.Instance.SetCategoryMute(AudioCategory.SoundEffects, !sfxCheckBox.Checked);
     }
 
     private void speechCheckBox_CheckedChanged(object sender, System.EventArgs e)
     {
-        CAudioManager.Instance.SetCategoryMute(AudioCategory.Voice, !speechCheckBox.Checked);
+        CAudioManager.Instance.SetCategoryMute(AudioCategory.Speech, !speechCheckBox.Checked);
     }
 }

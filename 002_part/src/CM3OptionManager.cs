@@ -348,8 +348,8 @@ class CM3OptionManager : CDralaviaManagerBase {
 		
 		// The fullscreen state is remembered and passed to the form, because the form can only
 		// appear while the game is windowed.
-		preFul = Screen.fullScreen;
-		Screen.fullScreen = false;
+		preFul = UnityEngine.Screen.fullScreen;
+		UnityEngine.Screen.fullScreen = false;
 		dialog.setLogo (currentLogo);
 
 	}
@@ -367,13 +367,13 @@ class CM3OptionManager : CDralaviaManagerBase {
 		// The ini stores values upper-cased, e.g. "TRUE"; bool.Parse ignores case, so they still
 		// parse. A malformed value throws here.
 		CAudioManager.Instance.SetCategoryMute(AudioCategory.Music,bool.Parse(GetSetting ("Musicmute", false)));
-		CAudioManager.Instance.SetCategoryMute(AudioCategory.Sound,bool.Parse(GetSetting ("Sfxmute", false)));
+		CAudioManager.Instance.SetCategoryMute(AudioCategory.SoundEffects,bool.Parse(GetSetting ("Sfxmute", false)));
 		CAudioManager.Instance.SetCategoryMute(AudioCategory.Speech,bool.Parse(GetSetting ("Speechmute", false)));
 
 		// float.Parse follows the current culture, so a volume written as "0,5" only reads back
 		// under a culture that uses a decimal comma.
 		CAudioManager.Instance.SetCategoryVolume(AudioCategory.Music,float.Parse (GetSetting ("Musicvolume", 1.0f)));
-		CAudioManager.Instance.SetCategoryVolume(AudioCategory.Sound,float.Parse (GetSetting ("Sfxvolume",1.0f)));
+		CAudioManager.Instance.SetCategoryVolume(AudioCategory.SoundEffects,float.Parse (GetSetting ("Sfxvolume",1.0f)));
 		CAudioManager.Instance.SetCategoryVolume(AudioCategory.Speech,float.Parse (GetSetting ("Speechvolume", 1.0f)));
 		CM3FinishManager.Instance.Background.ChangeBackground(GetSetting ("lastBackground", ""));
 		
@@ -385,11 +385,11 @@ class CM3OptionManager : CDralaviaManagerBase {
 		inip.AddSetting ("Settings", "Logo", ""+ currentLogo);
 		
 		inip.AddSetting ("Settings", "Musicmute", ""+ CAudioManager.Instance.GetCategoryMute(AudioCategory.Music));
-		inip.AddSetting ("Settings", "Sfxmute", ""+ CAudioManager.Instance.GetCategoryMute(AudioCategory.Sound));
+		inip.AddSetting ("Settings", "Sfxmute", ""+ CAudioManager.Instance.GetCategoryMute(AudioCategory.SoundEffects));
 		inip.AddSetting ("Settings", "Speechmute", ""+ CAudioManager.Instance.GetCategoryMute(AudioCategory.Speech));
 
 		inip.AddSetting ("Settings", "Musicvolume", ""+CAudioManager.Instance.GetCategoryVolume(AudioCategory.Music));
-		inip.AddSetting ("Settings", "Sfxvolume", ""+CAudioManager.Instance.GetCategoryVolume(AudioCategory.Sound));
+		inip.AddSetting ("Settings", "Sfxvolume", ""+CAudioManager.Instance.GetCategoryVolume(AudioCategory.SoundEffects));
 		inip.AddSetting ("Settings", "Speechvolume", ""+CAudioManager.Instance.GetCategoryVolume(AudioCategory.Speech));
 		inip.AddSetting ("Settings", "playtime",""+CM3Globals.playTime);
 		// Throws if no background has been set yet.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ELVIREN.CommonUnity.Audio;
 
 
 /// <summary>

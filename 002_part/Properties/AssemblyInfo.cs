@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+// The game's classes are internal; the host program and the tests reach them.
+[assembly: InternalsVisibleTo("GemsMatch3Host")]
+[assembly: InternalsVisibleTo("Game.Tests")]
