@@ -58,6 +58,8 @@ namespace UnityEngine
             return copy;
         }
 
+        // A GameObject (or a component's GameObject) is copied with its tree at the original's
+        // world position and rotation; other objects (meshes, materials) are copied alone.
         public static Object Instantiate(Object original)
         {
             if (!original)
@@ -71,13 +73,10 @@ namespace UnityEngine
                 return copy;
             }
             if (comp != null) go = comp.gameObject;
-            Dictionary<Object, Object> map = Cloner.CloneTree(go);
-            GameObject root = (GameObject)map[go];
-            root.name = go.name + "(Clone)";
-            Scene.OnCloned(root);
-            return comp != null ? map[comp] : root;
+            return Instantiate(original, go.transform.position, go.transform.rotation);
         }
 
+        // The copy is a root object; its local scale is the original's.
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             if (!original)
