@@ -66,11 +66,11 @@ namespace UnityEngine
             {
                 if (m_HasProjection) return m_Projection;
                 Matrix4x4 m = new Matrix4x4();
-                m[0, 0] = 1f / (orthographicSize * aspect);
-                m[1, 1] = 1f / orthographicSize;
-                m[2, 2] = -2f / (farClipPlane - nearClipPlane);
-                m[2, 3] = -(farClipPlane + nearClipPlane) / (farClipPlane - nearClipPlane);
-                m[3, 3] = 1f;
+                m.m00 = 1f / (orthographicSize * aspect);
+                m.m11 = 1f / orthographicSize;
+                m.m22 = -2f / (farClipPlane - nearClipPlane);
+                m.m23 = -(farClipPlane + nearClipPlane) / (farClipPlane - nearClipPlane);
+                m.m33 = 1f;
                 return m;
             }
             set { m_Projection = value; m_HasProjection = true; }
