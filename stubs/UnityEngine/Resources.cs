@@ -27,7 +27,12 @@ namespace UnityEngine
         {
             Object asset;
             if (s_Registered.TryGetValue(path, out asset))
+            {
+                // A prefab also answers for the type of one of its components.
+                if (asset is GameObject && typeof(Component).IsAssignableFrom(systemTypeInstance))
+                    return ((GameObject)asset).GetComponent(systemTypeInstance);
                 return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+            }
             foreach (string dir in ResourceFolders())
                 foreach (string file in FilesNamed(dir, path))
                 {
