@@ -1,4 +1,5 @@
 using UnityEngine;
+using CommonUnity;
 
 /// <summary>
 /// Orthographic 2D camera kept inside an arena rectangle. Callers set target ortho size and

@@ -14,7 +14,7 @@ public class CCategorizedAudio : MonoBehaviour
     }
 
     private AudioSource m_AudioSource = null;
-    public AudioCategory m_AudioCategory = AudioCategory.FX;
+    public AudioCategory m_AudioCategory = AudioCategory.SoundEffects;
 
     /// <summary>
     /// A negative value means the original volume has not been captured yet.

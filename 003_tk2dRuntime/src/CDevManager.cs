@@ -94,7 +94,7 @@ public class CDevManager : CDralaviaManagerBase
         if(fpsTextObj == null )
             return;
 
-        Object[] screenList = FindObjectsOfType(typeof(CGuiScreen));
+        Object[] screenList = Object.FindObjectsOfType(typeof(CGuiScreen));
         // Cameras at depth -1000 or lower are never picked.
         float guiCameraMaxDepth = -1000;
         int currentLayer = -1;
@@ -117,7 +117,7 @@ public class CDevManager : CDralaviaManagerBase
         // The FPS box is only created while EnableFpsText is set, so turning it on later creates
         // it on the next update.
         if (fpsTextObj == null && m_bEnableFpsText) {
-            fpsTextObj = CGuiCreator.CreateGuiTextBox();
+            fpsTextObj = CGuiCreator.CreateGuiTextBox(null);
             fpsText = fpsTextObj.GetComponent<CGuiTextBox>();
             fpsTextObj.AddComponent<CDontDestroyOnLoad>();
             fpsText.Text = "";

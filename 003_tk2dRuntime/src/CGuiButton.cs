@@ -372,7 +372,7 @@ public class CGuiButton : CGuiElement
       }
 
       // disable all custom state specific object renderers
-      for ( CStateObjects.EState eState = CStateObjects.EState.STATE_DISABLED; eState < CStateObjects.EState.STATE_COUNT; ++eState )
+      for ( CStateObjects.EState eState = CStateObjects.EState.STATE_DISABLED; eState < CStateObjects.EState.STATE_EOL; ++eState )
       {
         if ( null != m_StateObjects[ eState ] )
         {
@@ -384,7 +384,7 @@ public class CGuiButton : CGuiElement
       // enable the own state specific object renderer
       if ( !m_bSelected )
       {
-        for ( CStateObjects.EState eState = CStateObjects.EState.STATE_DISABLED; eState < CStateObjects.EState.STATE_COUNT; ++eState )
+        for ( CStateObjects.EState eState = CStateObjects.EState.STATE_DISABLED; eState < CStateObjects.EState.STATE_EOL; ++eState )
         {
           if ( null != m_StateObjects[ eState ] )
           {
@@ -457,7 +457,7 @@ public class CGuiButton : CGuiElement
 
   private void UpdateScaling()
   {
-    if ( m_eState >= 0 && m_eState < CStateObjects.EState.STATE_COUNT )
+    if ( m_eState >= 0 && m_eState < CStateObjects.EState.STATE_EOL )
     {
       
       Vector3[] StateScales = m_bUseDefaultScales ? s_vStateScales : m_vStateScales;

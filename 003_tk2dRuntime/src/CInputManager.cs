@@ -1,4 +1,5 @@
 using UnityEngine;
+using CommonUnity;
 
 /// <summary>
 /// InputManager
@@ -375,6 +376,10 @@ public class CInputManager : CDralaviaManagerBase
         if (bInput && Input.GetButtonDown("Fire1")) m_bInputClickDown = true; else m_bInputClickDown = false;
         if (bInput && Input.GetButton("Fire1")) m_bInputClick = true; else m_bInputClick = false;
         if (bInput && Input.GetButtonUp("Fire1")) m_bInputClickUp = true; else m_bInputClickUp = false;
+
+        // Tilt and typed text are read once per frame as well.
+        Acceleration();
+        TextInput();
     }
     /// <summary>
     /// GetInputPosition

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using CommonUnity;
 
 /// <summary>
 /// Holds one instance, set in OnAddManager and cleared in OnRemoveManager. It measures frame rate
