@@ -44,7 +44,10 @@ class CM3Globals
 
     public static int highscoreNameLength = 8;
 
-    public const int direction_left = 1, direction_right = 2, direction_down = 3, direction_up = 4;
+    // CM3Jewel.Move moves in local space (up = +y) and gets CM3GameController's J_* values, whose
+    // rows count from the top: its J_DOWN (3) is a fall to +y and its J_RIGHT (2) takes the jewel
+    // with the larger x toward the smaller one.
+    public const int direction_right = 1, direction_left = 2, direction_up = 3, direction_down = 4;
 
 
     /// <summary>

@@ -26,6 +26,7 @@ namespace GemsMatch3Host
         {
             Scenes.Register();
             EngineHost.LoadLevel(0);
+            Step();
         }
 
         /// <summary>One frame, then the Windows Forms pump (the options dialog is a real window).</summary>
@@ -121,7 +122,11 @@ namespace GemsMatch3Host
             foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
             {
                 MethodInfo m = b.GetType().GetMethod("execute", BindingFlags.Public | BindingFlags.Instance);
-                if (m != null) { m.Invoke(b, null); return; }
+                if (m == null) continue;
+                // as in Unity, a script's exception is logged and the frames go on
+                try { m.Invoke(b, null); }
+                catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
+                return;
             }
             Out.WriteLine(path + " has no UI button");
         }

@@ -83,13 +83,15 @@ namespace GemsMatch3Host
             logo.AddComponent<SpriteRenderer>();
             if (l.Adjust) Add(logo, "CM3LogoAdjustment");
 
-            // the board: jewels and tiles at local (i, j), panels over its centre
+            // the board: jewels and tiles at local (i, j), row 0 on top (the game's rows count from the
+            // top and its jewels fall to +y), so the play objects are turned over; panels over its centre
             GameObject board = Child(scene, "TheBoard", l.Board.x, l.Board.y, 0);
             board.transform.localScale = new Vector3(l.BoardScale, l.BoardScale, 1);
             if (l.Adjust) Add(board, "CM3PlayfieldAdjustment");
             GameObject inner = Child(board, "GameObject", -3.5f, -3.5f, 0);
-            GameObject play = Child(inner, "PlayObjects", 0, 0, 0);
-            Child(play, "BackgroundTiles", 0, 0, 1);
+            GameObject play = Child(inner, "PlayObjects", 0, 7, 0);
+            play.transform.localRotation = Quaternion.Euler(180, 0, 0);
+            Child(play, "BackgroundTiles", 0, 0, -1);
             GameObject endBackground = Child(inner, "Background", 3.5f, 3.5f, 2);
             endBackground.AddComponent<MeshRenderer>();
             endBackground.transform.localScale = new Vector3(16, 12, 1);
@@ -142,11 +144,11 @@ namespace GemsMatch3Host
         static GameObject ComboRow(GameObject parent, string name, float y, params string[] items)
         {
             GameObject row = Child(parent, name, 0, y, 0);
-            Text(row, "NumberText", 1.8f, 0, "0");
-            Text(row, "PointsText", 1.8f, -0.6f, "0");
+            Text(row, "NumberText", 1.5f, 0, "0");
+            Text(row, "PointsText", 1.5f, -0.6f, "0");
             for (int i = 0; i < items.Length; i++)
             {
-                GameObject item = Child(row, items[i], -1.4f + i * 0.7f, 0, 0);
+                GameObject item = Child(row, items[i], -1.6f + i * 0.6f, 0, 0);
                 item.transform.localScale = new Vector3(0.5f, 0.5f, 1);
                 item.AddComponent<SpriteRenderer>();
                 Text(item, "Count", 0, -1.2f, "0");
@@ -213,8 +215,8 @@ namespace GemsMatch3Host
                 GameObject jewel = EngineHost.CreatePrefab("jewel" + i);
                 jewel.tag = "BoardItem";
                 Box(jewel, 1, 1);
+                jewel.AddComponent<SpriteRenderer>().sprite = Blank("jewel" + i, 64, 64);
                 Add(jewel, "CM3Jewel", "jewelNumber", i);
-                PrefabChild(jewel, "Sprite").AddComponent<SpriteRenderer>().sprite = Blank("jewel" + i, 64, 64);
                 EngineHost.RegisterResource("Prefabs/Items/jewel" + i, jewel);
             }
 
@@ -254,7 +256,7 @@ namespace GemsMatch3Host
         {
             GameObject go = EngineHost.CreatePrefab(name);
             AudioSource source = go.AddComponent<AudioSource>();
-            source.clip = AudioClip.Create(name, (int)(seconds * 22050), 1, 22050, false);
+            source.clip = AudioClip.Create(name, (int)(seconds * 22050), 1, 22050, false, false);
             go.AddComponent<CCategorizedAudio>().m_AudioCategory = category;
             EngineHost.RegisterResource("Sounds/" + name, go);
         }
@@ -268,7 +270,8 @@ namespace GemsMatch3Host
 
         static Sprite Blank(string name, int w, int h)
         {
-            Sprite sprite = Sprite.Create(BlankTexture(name, w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
+            Sprite sprite = new Sprite();
+            sprite.texture = BlankTexture(name, w, h);
             sprite.name = name;
             return sprite;
         }

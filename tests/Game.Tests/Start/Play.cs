@@ -22,9 +22,12 @@ namespace Game.Tests.Start
             typeof(CDralaviaMasterManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             typeof(CStaticDataManager).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             if (!keepSaves && Directory.Exists(Dir)) Directory.Delete(Dir, true);
-            Directory.CreateDirectory(Dir);
+            // settings.ini, PlayerPrefs and the game's data live in a folder of the tests' own
+            string data = Path.Combine("Assets", "Data", "Resources", "Data");
+            Directory.CreateDirectory(Path.Combine(Dir, data));
+            File.Copy(Path.Combine(RepoRoot(), data, "Globals.xml"), Path.Combine(Dir, data, "Globals.xml"), true);
             Directory.SetCurrentDirectory(Dir);
-            EngineHost.AssetsRoot = RepoRoot();
+            EngineHost.AssetsRoot = Dir;
             Host.RealTime = false;
             Host.Out = new StringWriter();
             Host.Start();
@@ -33,7 +36,7 @@ namespace Game.Tests.Start
 
         static string RepoRoot()
         {
-            string d = Path.GetDirectoryName(typeof(Play).Assembly.Location);
+            string d = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(d, "Assets"))) d = Path.GetDirectoryName(d);
             return d;
         }

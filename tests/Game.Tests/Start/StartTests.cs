@@ -18,7 +18,7 @@ namespace Game.Tests.Start
             Boot();
             Assert.Equal(5f, CStaticDataManager.Instance.GetFloat("hintDelay"));
             string[] names = CDralaviaMasterManager.Instance.Managers.Select(m => m.Name).ToArray();
-            Assert.Subset(new[] { "InputManager", "AudioManager", "FinishManager", "OptionManager", "GameController",
+            Assert.Superset(new[] { "InputManager", "AudioManager", "FinishManager", "OptionManager", "GameController",
                 "ProgressManager", "EndscreenManager", "HighscoreManager" }.ToHashSet(), names.ToHashSet());
             Assert.Equal(0, Board.CountMatch3());
             Assert.True(Board.HowManyMovesLeft() > 0);
