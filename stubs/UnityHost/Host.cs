@@ -185,6 +185,7 @@ namespace GemsMatch3Host
               .Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##}, {2:0.##})", p.x, p.y, p.z));
             TextMesh text = t.GetComponent<TextMesh>();
             if (text != null) sb.Append(" \"").Append(text.text).Append('"');
+            if (text != null && text.color.a < 1) sb.Append(string.Format(CultureInfo.InvariantCulture, " text alpha {0:0.##}", text.color.a));
             SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
             if (sprite != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " alpha {0:0.##}", sprite.color.a));
             sb.AppendLine();

@@ -135,7 +135,7 @@ namespace GemsMatch3Host
 
         static void MenuButton(GameObject menu, string behavior, float y, string label)
         {
-            GameObject go = Text(menu, behavior, 0, y, label);
+            GameObject go = Text(menu, behavior + "Button", 0, y, label);
             Box(go, 2.4f, 0.7f);
             Add(go, "CM3Button", "behavior", behavior);
         }

@@ -142,7 +142,7 @@ namespace Game.Tests.Start
             Run("key Return", "wait 1.2");
             Assert.Null(Obj("HighScore"));
             Assert.NotNull(Obj("Endscreen/Continue"));
-            Press(Menu + "Highscore");
+            Press(Menu + "HighscoreButton");
             Assert.Equal("1. AnnaMari - 0", Obj("HighscoreList/List").transform.GetChild(0).GetComponent<TextMesh>().text);
 
             Boot(keepSaves: true);
@@ -154,31 +154,31 @@ namespace Game.Tests.Start
         public void ButtonsRestartShowHighscoreOptionsQuitAndIntroduction()
         {
             Started();
-            Press(Menu + "Options");
+            Press(Menu + "OptionsButton");
             Assert.NotNull(Obj(Options + "Music"));
             Assert.Equal(30, (int)Board.JewelBoard[0, 0].transform.localPosition.y);
-            Press(Menu + "Options");
+            Press(Menu + "OptionsButton");
             Assert.Null(Obj("ScenePrefab/TheBoard/GameObject/Options"));
             Assert.Equal(new Vector3(0, 0, 0), Board.JewelBoard[0, 0].transform.localPosition);
 
-            Press(Menu + "Highscore");
+            Press(Menu + "HighscoreButton");
             Assert.NotNull(Obj("HighscoreList"));
-            Press(Menu + "Restart");
+            Press(Menu + "RestartButton");
             Assert.Null(Obj("HighscoreList"));
             Assert.True(Board.isActive);
 
-            Press(Menu + "Introduction");
+            Press(Menu + "IntroductionButton");
             Assert.NotNull(Obj("Introduction"));
             Assert.False(Board.isActive);
             Press("Introduction/Close");
             Assert.Null(Obj("Introduction"));
             Assert.True(Board.isActive);
 
-            Press(Menu + "Quit");
+            Press(Menu + "QuitButton");
             Assert.NotNull(Obj("QuitAccept"));
             Run("ui Deny");
             Assert.Null(Obj("QuitAccept"));
-            Press(Menu + "Quit");
+            Press(Menu + "QuitButton");
             Run("ui Accept");
             Assert.True(EngineHost.QuitRequested);
         }
@@ -187,7 +187,7 @@ namespace Game.Tests.Start
         public void InGameOptionButtonsToggleMuteAndSelectPlayTime()
         {
             Started();
-            Press(Menu + "Options");
+            Press(Menu + "OptionsButton");
             Press(Options + "Music");
             Assert.True(CAudioManager.Instance.GetCategoryMute(AudioCategory.Music));
             Assert.Equal(90f / 255f, Obj(Options + "Music").GetComponent<TextMesh>().color.a, 3);
@@ -200,8 +200,8 @@ namespace Game.Tests.Start
             Assert.Equal(60, (int)Static("CM3Globals", "playTime"));
             Assert.NotNull(Obj(Options + "Playtime/60/Mark"));
             Assert.Null(Obj(Options + "Playtime/120/Mark"));
-            Press(Menu + "Options");
-            Wait(0.5f);
+            Press(Menu + "OptionsButton");
+            Wait(0.2f);
             Assert.Equal("60", Text("ScenePrefab/ProgressDisplay/Time"));
         }
 
