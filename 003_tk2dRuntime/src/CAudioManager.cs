@@ -364,6 +364,7 @@ public class CAudioManager : CDralaviaManagerBase {
             GameObject audio = (GameObject)GameObject.Instantiate(gameObject);
             audio.name = _Name;
             audio.transform.parent = m_AudioPrefabsContainer.transform;
+            audio.GetComponent<CCategorizedAudio>().Init();
             m_CategorizedAudios.Add(_Name, audio.GetComponent<CCategorizedAudio>());
             return audio;
         }
@@ -510,7 +511,7 @@ public class CAudioManager : CDralaviaManagerBase {
     }
 
     public void StopAndClearCategory(AudioCategory audioCategory) {
-        foreach (var audio in m_CategorizedAudios.Values) {
+        foreach (var audio in new List<CCategorizedAudio>(m_CategorizedAudios.Values)) {
             if (audio.m_AudioCategory == audioCategory) {
                 // The flags are cleared before Stop, so Stop already sees the instance as not to
                 // be kept.
@@ -523,7 +524,7 @@ public class CAudioManager : CDralaviaManagerBase {
     }
 
     public void StopAndClearAll() {
-        foreach (var audio in m_CategorizedAudios.Values) {
+        foreach (var audio in new List<CCategorizedAudio>(m_CategorizedAudios.Values)) {
             audio.m_KeepGameObject = false;
             audio.m_KeepPrefab = false;
             audio.NotYetPlayed = false;

@@ -177,7 +177,7 @@ public class CCategorizedAudio : MonoBehaviour
         if (IsDelayed()) {
             // Delay and fade use unscaled time. Only the filters receive the passed deltaTime.
             m_DelayTimeDuration -=CUtils.DeltaTimeUnaffected;
-            if (m_DelayTimeDuration < 0) {
+            if (m_DelayTimeDuration <= 0) {
                 m_DelayTimeDuration = 0;
                 // Playback is restarted through the manager by name once the delay runs out.
                 CAudioManager.Instance.Play(name, m_PlayType);

@@ -112,7 +112,7 @@ public class CAudioDistortionFilter : CAudioFilter
 			if (value <= 0)
 			{
 				m_fCurrentDuration = float.NaN;
-				SetFilterEnabled(DisableFilterAtEnd);
+				SetFilterEnabled(!DisableFilterAtEnd);
 				DistortionLevel = 0;
 			}
 			else
