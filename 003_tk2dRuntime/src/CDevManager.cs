@@ -29,7 +29,7 @@ public class CDevManager : CDralaviaManagerBase
             }
             else
             {
-                if(fpsText != null) fpsText.enabled = true;
+                if(fpsText != null) fpsText.enabled = false;
                 errorText.enabled = false;
                 outputText.enabled = false;
             }

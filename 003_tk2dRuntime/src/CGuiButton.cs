@@ -331,7 +331,8 @@ public class CGuiButton : CGuiElement
             }
             else
             {
-              CAudioManager.Instance.Play( s_SfxPressDefault, PlayType.Once );
+              if ( null != s_SfxPressDefault && s_SfxPressDefault != string.Empty )
+                CAudioManager.Instance.Play( s_SfxPressDefault, PlayType.Once );
             }
           }
 

@@ -403,8 +403,7 @@ public class CLogicManager : CDralaviaManagerBase
 		
 		m_LogicCommands.Add(lCommand);
 		
-		// Listeners receive END here although the logic has only just been queued.
-		if(m_Listeners != null) m_Listeners(l, EAction.END);
+		if(m_Listeners != null) m_Listeners(l, EAction.ADD);
 		
 		return l as T;
 	}	

@@ -117,12 +117,12 @@ public class CProgressBar
 	}
 
 	/// <summary>
-	/// Divides by the maximum from SetBorders. With the defaults 0..100, a value of 50 becomes 0.5.
+	/// Maps the value between the borders from SetBorders. With the defaults 0..100, a value of 50 becomes 0.5.
 	/// </summary>
 	public void SetValue(float _fValue)
 	{
-		float val = m_fMin + _fValue;
-		val = val / m_fMax;
+		float val = _fValue - m_fMin;
+		val = val / (m_fMax - m_fMin);
 		
 		SetValueNormalized(val);
 	}
