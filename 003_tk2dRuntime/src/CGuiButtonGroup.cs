@@ -3,10 +3,11 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Radio group: its group buttons (CGuiButton with IsGroupButton, below it in the hierarchy)
-/// register in their Start, and selecting one deselects all the others.
+/// register in their Start, and selecting one deselects all the others. It is an element itself,
+/// so the screen's update reaches the buttons below it.
 /// </summary>
 [AddComponentMenu("DRALAVIAGui/GuiButtonGroup")]
-public class CGuiButtonGroup : MonoBehaviour
+public class CGuiButtonGroup : CGuiElement
 {
     /// <summary>
     /// How many levels below the group a button may sit; 0 means any depth.
