@@ -75,7 +75,10 @@ namespace UnityEngine
             Scene.FlushDestroys();
             Scene.ProcessPendingLoads();
             ClearInputEdges();
+            if (s_QuitPending) Quit();
         }
+
+        internal static bool s_QuitPending;
 
         // OnMouseDown/OnMouseOver to the scripts on the collider under the mouse.
         static void SendMouseMessages()
@@ -97,6 +100,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Scene.Behaviours())
                 if (mb.m_Awoken && !mb.m_Destroyed) mb.Message("OnApplicationQuit");
             PlayerPrefs.Save();
+            s_QuitPending = false;
             QuitRequested = true;
         }
 
@@ -116,7 +120,7 @@ namespace UnityEngine
             Application.targetFrameRate = 0;
             UnityEngine.EventSystems.EventSystem.current = null;
             SetScreen(1024, 768);
-            QuitRequested = false;
+            QuitRequested = s_QuitPending = false;
         }
 
         static void ClearInputEdges()

@@ -173,6 +173,8 @@ namespace GemsMatch3Host
             {
                 foreach (GameObject root in EngineHost.RootObjects)
                     if (root.activeInHierarchy) Describe(root.transform, 0, sb);
+                foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                    if (f.Visible) sb.AppendLine("window \"" + f.Text + "\"");
             }
             Out.Write(sb.ToString());
             Out.Flush();

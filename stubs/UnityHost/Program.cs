@@ -3,7 +3,8 @@
 //   click x y | down x y | move x y | up x y | rclick x y     (world coordinates)
 //   key <KeyCode> | key ctrl+<KeyCode> | type <text, \b = Backspace> | ui <object>
 //   wait <seconds> | show [path] | quit
-// `quit` and the end of the input quit as Application.Quit does.
+// `quit` and the end of the input quit as Application.Quit does. Arguments `width height` set the
+// screen (default 1024x768; a portrait screen picks level 2).
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -26,6 +27,7 @@ namespace GemsMatch3Host
             reader.IsBackground = true;
             reader.Start();
 
+            if (args.Length == 2) UnityEngine.EngineHost.SetScreen(int.Parse(args[0]), int.Parse(args[1]));
             Host.RealTime = true;
             Host.Start();
             while (!UnityEngine.EngineHost.QuitRequested)
@@ -37,6 +39,11 @@ namespace GemsMatch3Host
                 else if (!Host.Run(command)) break;
             }
             Host.Quit();
+            System.Windows.Forms.Application.Exit();
+            // Mono's shutdown runs the managers' logging finalizers after it has closed stdout
+            Console.Out.Flush();
+            Console.SetOut(System.IO.TextWriter.Null);
+            Console.SetError(System.IO.TextWriter.Null);
             return 0;
         }
     }
