@@ -513,17 +513,17 @@ public class CCamera2D : MonoBehaviour
     if (m_fMaxOrthoSizeManual < 0.0f && m_fMinOrthoSizeManual < 0.0f) return;
 
     if (m_fMaxOrthoSizeManual > 0.0f &&
-        m_fMaxOrthoSizeManual < m_fOrthoSizeMax &&
-        m_fMaxOrthoSizeManual > m_fOrthoSizeMin)
+        m_fMaxOrthoSizeManual < _maxOrthoSize &&
+        m_fMaxOrthoSizeManual > _minOrthoSize)
     {
-      m_fOrthoSizeMax = m_fMaxOrthoSizeManual;
+      _maxOrthoSize = m_fMaxOrthoSizeManual;
     }
 
     if (m_fMinOrthoSizeManual > 0.0f &&
-        m_fMinOrthoSizeManual < m_fOrthoSizeMax &&
-        m_fMinOrthoSizeManual > m_fOrthoSizeMin)
+        m_fMinOrthoSizeManual < _maxOrthoSize &&
+        m_fMinOrthoSizeManual > _minOrthoSize)
     {
-      m_fOrthoSizeMin = m_fMinOrthoSizeManual;
+      _minOrthoSize = m_fMinOrthoSizeManual;
     }
   }
   

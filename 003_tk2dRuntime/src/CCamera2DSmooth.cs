@@ -59,7 +59,7 @@ public class CCamera2DSmooth : CCamera2D
                                 bool _cameraFlipped,
                                 int _cullingmask)  
   {
-    Activate(_leftBottomBorderPos, _rightTopRightPos, _initOrthoSize, _cameraFlipped, _cullingmask, CameraType.Vertical);
+    Activate(_leftBottomBorderPos, _rightTopRightPos, _borderTolerance, _borderToleranceSmoothFactor, _orthoSizeSmoothFactor, _positionSmoothFactor, _initOrthoSize, _cameraFlipped, _cullingmask, CameraType.Vertical);
   }
 
   public virtual void Activate (Vector2 _leftBottomBorderPos, 

@@ -733,6 +733,7 @@ public class DownloadManager : MonoBehaviour
         try
         {
             instr = new CBZip2InputStream(new MemoryStream(data), false, false);
+            createDir(m_Datapath + m_Filelist[0]);
             outstr = File.Create(m_Datapath + m_Filelist[0]);
             byte[] buffer = new byte[4096];
             copyStream(instr, outstr, buffer);

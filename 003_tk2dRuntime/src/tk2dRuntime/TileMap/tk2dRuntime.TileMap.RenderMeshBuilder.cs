@@ -65,7 +65,7 @@ namespace tk2dRuntime.TileMap {
 
                     // change uv order depending on orientation, this has to match what shaders expect
                     int orientation = spriteOrientations[tileId];
-                    switch (orientation) {
+                    switch (orientation & 3) {
                         case 0: uvRemapping = s_uvRemappingOrig; break;
                         case 1: uvRemapping = s_uvRemappingFlipH; break;
                         case 2: uvRemapping = s_uvRemappingFlipV; break;
