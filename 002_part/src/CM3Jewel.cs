@@ -100,8 +100,10 @@ public class CM3Jewel : MonoBehaviour {
 									Mathf.MoveTowards (transform.localPosition.x,targetPosition.x,speed*Time.deltaTime),
 									Mathf.MoveTowards (transform.localPosition.y, targetPosition.y,speed*Time.deltaTime),
 									transform.localPosition.z);
-			// The exact equality relies on MoveTowards landing precisely on the target.
+			// The equality is approximate: a step can end a hair short (0.99999994), which the int
+			// casts below would read as the cell before, so the jewel is set onto its target first.
 			if (transform.localPosition == target) {					//if arrived at target, check is executed
+				transform.localPosition = target;
 				//set self to play field
 				if (CM3GameController.Instance.JewelBoard[(int) transform.localPosition.x, (int) transform.localPosition.y] != gameObject) {
 					Move(CM3Globals.direction_up,1);
