@@ -1,9 +1,6 @@
 // Stands in for the Unity player's scene and asset data: the levels and prefabs that the Unity
 // editor would have saved, laid out in code. Only what the game's scripts look up by name or path,
 // the components they GetComponent, and the scripts a scene would carry. Art is blank placeholder.
-// Game scripts are attached by type name, as a scene file refers to them.
-using System;
-using System.Reflection;
 using UnityEngine;
 
 namespace GemsMatch3Host
@@ -53,7 +50,7 @@ namespace GemsMatch3Host
         static void BuildStart()
         {
             MainCamera(5);
-            Add(new GameObject("GameInit"), "CM3GameInit");
+            new GameObject("GameInit").AddComponent<CM3GameInit>();
         }
 
         static GameObject MainCamera(float orthoSize)
@@ -78,16 +75,16 @@ namespace GemsMatch3Host
             // logo and the right click area behind everything
             GameObject background = Child(scene, "Background", 0, 0, 5);
             Box(background, 40, 40);
-            Add(background, "CM3RightClickOpenOptionMenu");
+            background.AddComponent<CM3RightClickOpenOptionMenu>();
             GameObject logo = Child(background, "Logo", l.Logo.x, l.Logo.y, 0);
             logo.AddComponent<SpriteRenderer>();
-            if (l.Adjust) Add(logo, "CM3LogoAdjustment");
+            if (l.Adjust) logo.AddComponent<CM3LogoAdjustment>();
 
             // the board: jewels and tiles at local (i, j), row 0 on top (the game's rows count from the
             // top and its jewels fall to +y), so the play objects are turned over; panels over its centre
             GameObject board = Child(scene, "TheBoard", l.Board.x, l.Board.y, 0);
             board.transform.localScale = new Vector3(l.BoardScale, l.BoardScale, 1);
-            if (l.Adjust) Add(board, "CM3PlayfieldAdjustment");
+            if (l.Adjust) board.AddComponent<CM3PlayfieldAdjustment>();
             GameObject inner = Child(board, "GameObject", -3.5f, -3.5f, 0);
             GameObject play = Child(inner, "PlayObjects", 0, 7, 0);
             play.transform.localRotation = Quaternion.Euler(180, 0, 0);
@@ -101,7 +98,7 @@ namespace GemsMatch3Host
             BuildOptions(Child(inner, "Options", 3.5f, 3.5f, -3));
 
             GameObject progress = Child(scene, "ProgressDisplay", l.Progress.x, l.Progress.y, 0);
-            if (l.Adjust) Add(progress, "CM3ProgressDisplayAdjustment");
+            if (l.Adjust) progress.AddComponent<CM3ProgressDisplayAdjustment>();
             Text(progress, "Time", 0, 4.5f, "120");
             ComboRow(progress, "3Combo", 2.5f, "1Ring", "2Amulet", "3Shield", "4Sword", "5Helmet");
             ComboRow(progress, "4Combo", 0.5f, "1Bow", "2Axe", "3Staff", "4Armor");
@@ -111,11 +108,11 @@ namespace GemsMatch3Host
             selection.AddComponent<SpriteRenderer>();
 
             GameObject menu = Child(scene, "Menu", l.Menu.x, l.Menu.y, -1);
-            MenuButton(menu, "Restart", 0, "Neues Spiel");
-            MenuButton(menu, "Highscore", -0.8f, "Bestenliste");
-            MenuButton(menu, "Options", -1.6f, "Optionen");
-            MenuButton(menu, "Introduction", -2.4f, "Anleitung");
-            MenuButton(menu, "Quit", -3.2f, "Beenden");
+            MenuButton(menu, ButtonBehavior.Restart, 0, "Neues Spiel");
+            MenuButton(menu, ButtonBehavior.Highscore, -0.8f, "Bestenliste");
+            MenuButton(menu, ButtonBehavior.Options, -1.6f, "Optionen");
+            MenuButton(menu, ButtonBehavior.Introduction, -2.4f, "Anleitung");
+            MenuButton(menu, ButtonBehavior.Quit, -3.2f, "Beenden");
 
             GameObject intro = new GameObject("Introduction");
             intro.transform.position = new Vector3(0, 0, -5);
@@ -123,21 +120,21 @@ namespace GemsMatch3Host
             Text(intro, "Text", 0, 1, "Tausche benachbarte Juwelen: drei gleiche in einer Reihe leuchten die Felder auf.");
             GameObject close = Text(intro, "Close", 0, -2, "Spiel starten");
             Box(close, 3, 0.8f);
-            Add(close, "CM3Button", "behavior", "CloseIntroduction");
-            Add(close, "CloseIntroduction");
+            close.AddComponent<CM3Button>().behavior = ButtonBehavior.CloseIntroduction;
+            close.AddComponent<CloseIntroduction>();
 
             GameObject quit = new GameObject("QuitAccept");
             quit.transform.position = new Vector3(0, 0, -6);
             Text(quit, "Text", 0, 1, "Spiel beenden?");
-            Add(Text(quit, "Accept", -1, 0, "Ja"), "CM3CanvasButton", "behaviour", "QuitAccept");
-            Add(Text(quit, "Deny", 1, 0, "Nein"), "CM3CanvasButton", "behaviour", "QuitDeny");
+            Text(quit, "Accept", -1, 0, "Ja").AddComponent<CM3CanvasButton>().behaviour = CanvasButtonBehaviour.QuitAccept;
+            Text(quit, "Deny", 1, 0, "Nein").AddComponent<CM3CanvasButton>().behaviour = CanvasButtonBehaviour.QuitDeny;
         }
 
-        static void MenuButton(GameObject menu, string behavior, float y, string label)
+        static void MenuButton(GameObject menu, ButtonBehavior behavior, float y, string label)
         {
             GameObject go = Text(menu, behavior + "Button", 0, y, label);
             Box(go, 2.4f, 0.7f);
-            Add(go, "CM3Button", "behavior", behavior);
+            go.AddComponent<CM3Button>().behavior = behavior;
         }
 
         /// <summary>A combo row: item children named by their 1-based slot, each with a count text.</summary>
@@ -188,7 +185,9 @@ namespace GemsMatch3Host
                 GameObject go = Text(root, t.ToString(), 0, 2.2f - i * 0.8f, t + " Sek.");
                 Box(go, 2, 0.7f);
                 Mark(go);
-                Add(go, "CM3PlaytimeOptionButton", "playtime", t, "playtimeOptionenRoot", root);
+                CM3PlaytimeOptionButton button = go.AddComponent<CM3PlaytimeOptionButton>();
+                button.playtime = t;
+                button.playtimeOptionenRoot = root;
             }
         }
 
@@ -197,7 +196,7 @@ namespace GemsMatch3Host
             GameObject go = Text(options, name, -2, y, label);
             Box(go, 2, 0.7f);
             Mark(go);
-            Add(go, "CM3SoundOptionButton", "category", category);
+            go.AddComponent<CM3SoundOptionButton>().category = category;
         }
 
         /// <summary>The selection mark an option shows as its first child.</summary>
@@ -216,12 +215,12 @@ namespace GemsMatch3Host
                 jewel.tag = "BoardItem";
                 Box(jewel, 1, 1);
                 jewel.AddComponent<SpriteRenderer>().sprite = Blank("jewel" + i, 64, 64);
-                Add(jewel, "CM3Jewel", "jewelNumber", i);
+                jewel.AddComponent<CM3Jewel>().jewelNumber = i;
                 EngineHost.RegisterResource("Prefabs/Items/jewel" + i, jewel);
             }
 
             GameObject tile = EngineHost.CreatePrefab("Background");
-            Add(tile, "CM3BackgroundTile");
+            tile.AddComponent<CM3BackgroundTile>();
             PrefabChild(tile, "back").AddComponent<SpriteRenderer>();
             SpriteRenderer forth = PrefabChild(tile, "forth").AddComponent<SpriteRenderer>();
             forth.color = new Color(1, 1, 1, 0.5f);
@@ -229,7 +228,7 @@ namespace GemsMatch3Host
 
             GameObject star = EngineHost.CreatePrefab("StarAnimation");
             star.AddComponent<SpriteRenderer>();
-            Add(star, "CM3StarAnimation");
+            star.AddComponent<CM3StarAnimation>();
             EngineHost.RegisterResource("Prefabs/Items/StarAnimation", star);
 
             GameObject entry = EngineHost.CreatePrefab("HighscoreEntry");
@@ -238,8 +237,8 @@ namespace GemsMatch3Host
 
             GameObject audio = EngineHost.CreatePrefab("AudioPrefab");
             CAudioManagerSettings settings = audio.AddComponent<CAudioManagerSettings>();
-            Set(settings, "RuntimePrefabPath", "Sounds/");
-            Set(settings, "RuntimeRandomContainerPath", "Sounds/Random/");
+            settings.RuntimePrefabPath = "Sounds/";
+            settings.RuntimeRandomContainerPath = "Sounds/Random/";
             EngineHost.RegisterResource("Sounds/AudioPrefab", audio);
             foreach (string s in Music) Sound(s, AudioCategory.Music, 60);
             foreach (string s in Speech) Sound(s, AudioCategory.Speech, 1);
@@ -277,29 +276,6 @@ namespace GemsMatch3Host
         }
 
         // ---------------------------------------------------------------- helpers
-
-        static readonly Assembly Game = typeof(CM3GameController).Assembly;
-
-        /// <summary>Attaches a game script by type name and sets its Inspector fields (name, value pairs).</summary>
-        static Component Add(GameObject go, string type, params object[] fields)
-        {
-            Component c = go.AddComponent(Game.GetType(type, true));
-            for (int i = 0; i < fields.Length; i += 2)
-                Set(c, (string)fields[i], fields[i + 1]);
-            return c;
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            FieldInfo f = target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-            if (f != null)
-            {
-                f.SetValue(target, f.FieldType.IsEnum && value is string ? Enum.Parse(f.FieldType, (string)value) : value);
-                return;
-            }
-            target.GetType().GetProperty(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(target, value, null);
-        }
 
         static GameObject Child(GameObject parent, string name, float x, float y, float z)
         {

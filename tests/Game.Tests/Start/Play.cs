@@ -9,7 +9,6 @@ namespace Game.Tests.Start
     /// <summary>Starts the game through the host's levels and drives it with the host's commands.</summary>
     static class Play
     {
-        static readonly Assembly Game = typeof(CM3GameController).Assembly;
         public static readonly string Dir = Path.Combine(Path.GetTempPath(), "gemsmatch3-start-tests");
 
         /// <summary>A fresh program start; keepSaves keeps settings and PlayerPrefs of the last run.</summary>
@@ -84,24 +83,6 @@ namespace Game.Tests.Start
         }
 
         public static bool Playing(string sound) { return CAudioManager.Instance.IsPlaying(sound); }
-
-        public static object Static(string type, string field)
-        {
-            return Game.GetType(type).GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
-        }
-
-        public static void SetStatic(string type, string field, object value)
-        {
-            Game.GetType(type).GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
-        }
-
-        /// <summary>Calls a method of the named manager (the game's managers are internal).</summary>
-        public static object Manager(string type, string method, params object[] args)
-        {
-            Type t = Game.GetType(type);
-            object m = t.GetProperty("Instance").GetValue(null, null);
-            return t.GetMethod(method).Invoke(m, args);
-        }
 
         /// <summary>A neighbour swap (right or up) that makes a line (match) or makes none.</summary>
         public static int[] FindSwap(bool match)

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -73,6 +72,18 @@ namespace Game.Tests.Start
         }
 
         [Fact]
+        public void JewelFallingTwoRowsLandsExactlyOnItsCell()
+        {
+            Started();
+            GameObject jewel = Board.JewelBoard[0, 1];
+            jewel.transform.localPosition = new Vector3(0, -1, 0);
+            jewel.GetComponent<CM3Jewel>().Move(CM3Globals.direction_up, 2);
+            Wait(1);
+            Assert.Equal(1f, jewel.transform.localPosition.y);
+            Assert.Equal(0, Board.CurrentlyMovingJewels);
+        }
+
+        [Fact]
         public void HintShowsAfterIdleAndNoMoveBoardIsDealtAnew()
         {
             Started();
@@ -95,7 +106,7 @@ namespace Game.Tests.Start
         public void TimerPlaysLastSecondsSoundThenLossAndEndScreen()
         {
             Boot();
-            SetStatic("CM3Globals", "playTime", 5);
+            CM3Globals.playTime = 5;
             Run("ui Close");
             Wait(2.3f);
             Assert.True(Playing("sfx_m3_jeweled_timer"));
@@ -129,7 +140,7 @@ namespace Game.Tests.Start
         public void EndScreenTalliesTakesTypedNameAndKeepsHighscoreAcrossRuns()
         {
             Boot();
-            SetStatic("CM3Globals", "playTime", 30);
+            CM3Globals.playTime = 30;
             Run("ui Close", "wait 32");
             Assert.NotNull(Obj("Endscreen"));
             Assert.Null(Obj("Endscreen/SumText"));
@@ -146,8 +157,8 @@ namespace Game.Tests.Start
             Assert.Equal("1. AnnaMari - 0", Obj("HighscoreList/List").transform.GetChild(0).GetComponent<TextMesh>().text);
 
             Boot(keepSaves: true);
-            IList list = (IList)Manager("CM3HighscoreManager", "GetHighscoreRanking", 30);
-            Assert.Equal("Highscore: (AnnaMari, 0)", list[0].ToString());
+            CM3Highscore best = CM3HighscoreManager.Instance.GetHighscoreRanking(30)[0];
+            Assert.Equal("AnnaMari", best.Name);
         }
 
         [Fact]
@@ -197,7 +208,7 @@ namespace Game.Tests.Start
 
             Assert.NotNull(Obj(Options + "Playtime/120/Mark"));
             Press(Options + "Playtime/60");
-            Assert.Equal(60, (int)Static("CM3Globals", "playTime"));
+            Assert.Equal(60, CM3Globals.playTime);
             Assert.NotNull(Obj(Options + "Playtime/60/Mark"));
             Assert.Null(Obj(Options + "Playtime/120/Mark"));
             Press(Menu + "OptionsButton");
