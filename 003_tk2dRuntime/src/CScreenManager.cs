@@ -54,6 +54,13 @@ public class CScreenManager : CDralaviaManagerBase
         }
     }
     /// <summary>
+    /// On late update manager
+    /// </summary>
+    protected override void OnLateUpdateManager()
+    {
+        if (m_GuiContainer != null) m_GuiContainer.PostUpdate();
+    }
+    /// <summary>
     /// AddScreen
     /// </summary>
     /// <param name="_Screen"></param>

@@ -9,7 +9,7 @@ namespace UnityEngine
     public partial class Application
     {
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
+        public static bool isEditor { get { return EngineHost.IsEditor; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }
         public static bool isLoadingLevel { get { return Scene.PendingLevel != null; } }

@@ -18,6 +18,9 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; private set; }
 
+        // Application.isEditor (default false: a player).
+        public static bool IsEditor { get; set; }
+
         public static IEnumerable<GameObject> RootObjects { get { return Scene.Roots(); } }
 
         public static void RegisterLevel(int index, Action build) { Scene.Levels[index] = build; }
@@ -109,6 +112,7 @@ namespace UnityEngine
             Input.s_MousePosition = Vector3.zero;
             Input.s_Keys.Clear();
             for (int i = 0; i < Input.s_Mouse.Length; i++) Input.s_Mouse[i] = false;
+            Input.s_Touches = new Touch[0];
             ClearInputEdges();
             Time.s_Time = Time.s_UnscaledTime = Time.s_DeltaTime = Time.s_UnscaledDeltaTime = 0f;
             Time.s_FrameCount = 0;
@@ -117,6 +121,8 @@ namespace UnityEngine
             UnityEngine.EventSystems.EventSystem.current = null;
             SetScreen(1024, 768);
             QuitRequested = false;
+            IsEditor = false;
+            SetQualityLevels(QualitySettings.s_DefaultNames);
         }
 
         static void ClearInputEdges()
@@ -154,6 +160,17 @@ namespace UnityEngine
         }
 
         public static void TypeText(string s) { Input.s_InputString += s; }
+
+        // The touches on the screen (Input.touchCount/GetTouch) until the next call; none clears them.
+        // They do not move the mouse: the host feeds that itself.
+        public static void SetTouches(params Touch[] touches) { Input.s_Touches = (Touch[])touches.Clone(); }
+
+        // The project's quality level names (QualitySettings.names); the current level is the last one.
+        public static void SetQualityLevels(params string[] names)
+        {
+            QualitySettings.s_Names = (string[])names.Clone();
+            QualitySettings.s_Level = names.Length - 1;
+        }
 
         public static void SetScreen(int w, int h)
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input (fed by EngineHost: mouse, keys, typed text; no touches, no
+// Stand-in for UnityEngine.Input (fed by EngineHost: mouse, keys, typed text, touches; no
 // accelerometer), Touch, and TouchScreenKeyboard (a desktop has none: Open returns null).
 using System;
 using System.Collections.Generic;
@@ -15,9 +15,15 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return s_MousePosition; } }
         public static string inputString { get { return s_InputString; } }
         public static Vector3 acceleration { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
+        internal static Touch[] s_Touches = new Touch[0];
 
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+        public static int touchCount { get { return s_Touches.Length; } }
+
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= s_Touches.Length) throw new ArgumentException("Index out of bounds.");
+            return s_Touches[index];
+        }
 
         public static bool GetMouseButton(int button) { return s_Mouse[button]; }
         public static bool GetMouseButtonDown(int button) { return s_MouseDown[button]; }

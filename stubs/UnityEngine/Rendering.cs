@@ -276,9 +276,12 @@ namespace UnityEngine
 
     public partial class QualitySettings
     {
-        static int s_Level = 5;
+        internal static readonly string[] s_DefaultNames = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        internal static string[] s_Names = s_DefaultNames;
+        internal static int s_Level = 5;
 
-        public static string[] names { get { return new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
+        // The project's quality levels (EngineHost.SetQualityLevels; Unity's defaults until then).
+        public static string[] names { get { return (string[])s_Names.Clone(); } }
 
         public static void SetQualityLevel(int index) { s_Level = Mathf.Clamp(index, 0, names.Length - 1); }
 

@@ -3,18 +3,15 @@ using tk2dRuntime.TileMap;
 using Xunit;
 
 // The tile-map builders on a tk2dTileMap of the stand-in: one layer, one chunk of two tiles side
-// by side. The builders work in the editor only (CDralaviaAppInfo.IsInEditor), and the stand-in's
-// Application.isEditor is always false: both tests pass with it true, and wait for the host to
-// offer editor mode.
+// by side. The builders work in the editor only (CDralaviaAppInfo.IsInEditor): editor mode is on.
 public class TileMapBuilderTests
 {
-    const string NeedsEditor = "needs Application.isEditor true (the stand-in fixes it to false)";
-
     static readonly Vector2[] s_Uvs = { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
 
     static tk2dTileMap TwoTileMap(int secondOrientation)
     {
         EngineHost.Reset();
+        EngineHost.IsEditor = true;
         tk2dSpriteDefinition quad = new tk2dSpriteDefinition();
         quad.positions = new Vector3[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) };
         quad.uvs = s_Uvs;
@@ -54,7 +51,7 @@ public class TileMapBuilderTests
         return map;
     }
 
-    [Fact(Skip = NeedsEditor)]
+    [Fact]
     public void RenderMeshBuilder_BuildsTheChunkMeshWithUvsPerOrientation()
     {
         // The second tile is flipped horizontally (bit 1) and turned by 90 degrees (bit 4).
@@ -73,7 +70,7 @@ public class TileMapBuilderTests
         Assert.Equal(3000, chunk.gameObject.renderer.sharedMaterials[0].renderQueue);
     }
 
-    [Fact(Skip = NeedsEditor)]
+    [Fact]
     public void ColliderBuilder_WeldsSharedCornersAndDropsTheSharedFaces()
     {
         tk2dTileMap map = TwoTileMap(0);
