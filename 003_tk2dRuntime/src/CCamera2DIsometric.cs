@@ -38,7 +38,7 @@ public class CCamera2DIsometric : CCamera2DSmooth {
 		if(CInputManager.Instance == null)
 			return Vector2.zero;
 		// add rotation for returning current Delta Position
-		Vector3 returnValue = CInputManager.Instance.CurrentScrollDeltaPosition * (CCamera2D.Instance.OrthoSize / 100f); 
+		Vector3 returnValue = CInputManager.Instance.CurrentScrollDeltaPosition * (OrthoSize / 100f); 
         returnValue = Quaternion.Euler(0, 0, m_vRotation.z) * returnValue;
 		return returnValue;
 	}
