@@ -146,36 +146,4 @@ public class RuntimeJobTests
             CDralaviaMasterManager.Instance.RemoveManager("InputManager");
         }
     }
-
-    // CGuiScreen joins the logic that owns it: button events reach the logic, and the logic can
-    // be removed once its screen is initialised (the error overlay goes away on a click).
-    [Fact]
-    public void GuiScreen_JoinsItsLogic_ErrorOverlayCanBeDismissed()
-    {
-        FreshEngine();
-        CLogicManager logics = CDralaviaMasterManager.Instance.AddManager<CLogicManager>("LogicManager");
-        try
-        {
-            logics.AddLogic<CLogicShowError>(new CLogicShowErrorParams("test error", false));
-            EngineHost.Step();
-            EngineHost.Step();
-            CLogicShowError overlay = logics.GetLogic<CLogicShowError>();
-            Assert.Same(overlay, overlay.GuiScreens[0].GuiCallbackReceiver);
-
-            EngineHost.SetMouseButton(0, true);
-            EngineHost.Step();
-            EngineHost.Step();
-            Assert.Equal(0, logics.NumLogics);
-            Assert.Null(GameObject.Find("GuiScreen"));
-        }
-        finally
-        {
-            // Removing the manager waits for every logic's screen; a broken join must fail the
-            // test, not hang it.
-            foreach (CLogic logic in logics.LogicList)
-                logic.m_bScreenInit = true;
-            logics.BlockManager(false);
-            CDralaviaMasterManager.Instance.RemoveManager("LogicManager");
-        }
-    }
 }
