@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Application, Time, Screen, Debug, Profiler and AsyncOperation.
-// Level loads are pending until the running step ends (see EngineHost); Quit sends
-// OnApplicationQuit and then sets EngineHost.QuitRequested.
+// Level loads are pending until the running step ends (see EngineHost); so is Quit, as in a
+// player: it returns at once, and when the step ends OnApplicationQuit is sent and
+// EngineHost.QuitRequested set.
 using System;
 using System.IO;
 
@@ -23,7 +24,7 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(string levelName) { return Scene.RequestLoad(-1, levelName, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Scene.RequestLoad(-1, levelName, true); }
 
-        public static void Quit() { EngineHost.Quit(); }
+        public static void Quit() { EngineHost.s_QuitPending = true; }
 
         public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
     }

@@ -17,6 +17,7 @@ namespace UnityEngine
         }
 
         public static bool QuitRequested { get; private set; }
+        internal static bool s_QuitPending;
 
         public static IEnumerable<GameObject> RootObjects { get { return Scene.Roots(); } }
 
@@ -75,6 +76,7 @@ namespace UnityEngine
             Scene.FlushDestroys();
             Scene.ProcessPendingLoads();
             ClearInputEdges();
+            if (s_QuitPending) Quit();
         }
 
         // OnMouseDown/OnMouseOver to the scripts on the collider under the mouse.
@@ -94,6 +96,7 @@ namespace UnityEngine
 
         public static void Quit()
         {
+            s_QuitPending = false;
             foreach (MonoBehaviour mb in Scene.Behaviours())
                 if (mb.m_Awoken && !mb.m_Destroyed) mb.Message("OnApplicationQuit");
             PlayerPrefs.Save();
@@ -116,7 +119,7 @@ namespace UnityEngine
             Application.targetFrameRate = 0;
             UnityEngine.EventSystems.EventSystem.current = null;
             SetScreen(1024, 768);
-            QuitRequested = false;
+            QuitRequested = s_QuitPending = false;
         }
 
         static void ClearInputEdges()
