@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Application, Time, Screen, Debug, Profiler and AsyncOperation.
-// Level loads are pending until the running step ends (see EngineHost); so is Quit, as in a
-// player: it returns at once, and when the step ends OnApplicationQuit is sent and
-// EngineHost.QuitRequested set.
+// Level loads are pending until the running step ends (see EngineHost); so is Quit, as in Unity
+// (the caller's next lines still run): then OnApplicationQuit is sent and EngineHost.QuitRequested set.
 using System;
 using System.IO;
 

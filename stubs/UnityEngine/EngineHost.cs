@@ -17,7 +17,6 @@ namespace UnityEngine
         }
 
         public static bool QuitRequested { get; private set; }
-        internal static bool s_QuitPending;
 
         public static IEnumerable<GameObject> RootObjects { get { return Scene.Roots(); } }
 
@@ -79,6 +78,8 @@ namespace UnityEngine
             if (s_QuitPending) Quit();
         }
 
+        internal static bool s_QuitPending;
+
         // OnMouseDown/OnMouseOver to the scripts on the collider under the mouse.
         static void SendMouseMessages()
         {
@@ -96,10 +97,10 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            s_QuitPending = false;
             foreach (MonoBehaviour mb in Scene.Behaviours())
                 if (mb.m_Awoken && !mb.m_Destroyed) mb.Message("OnApplicationQuit");
             PlayerPrefs.Save();
+            s_QuitPending = false;
             QuitRequested = true;
         }
 
