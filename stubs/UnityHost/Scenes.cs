@@ -24,8 +24,8 @@ namespace GemsMatch3Host
 
         static readonly Layout Portrait = new Layout
         {
-            OrthoSize = 8, Board = new Vector3(0, 1.5f, 0), BoardScale = 1, Logo = new Vector3(0, 6.8f, 0),
-            Progress = new Vector3(-2.5f, -5.5f, 0), Menu = new Vector3(3.5f, -3.5f, 0), Adjust = false
+            OrthoSize = 9, Board = new Vector3(0, 3.5f, 0), BoardScale = 0.9f, Logo = new Vector3(0, 8, 0),
+            Progress = new Vector3(-3, -5.2f, 0), Menu = new Vector3(4, -2, 0), Adjust = false
         };
 
         public static readonly string[] Music = { "msc_m3_jeweled" };
@@ -163,7 +163,7 @@ namespace GemsMatch3Host
             GameObject entry = Child(end, "HighScore", 0, -2.6f, 0);
             Text(entry, "Label", -2, 0, "Neuer Rekord! Name:");
             Text(entry, "EnterHighScore", 1, 0, "");
-            Text(end, "Continue", 0, -3.4f, "Neues Spiel: Neues Spiel anklicken");
+            Text(end, "Continue", 0, -3.4f, "Weiter mit \"Neues Spiel\"");
         }
 
         static void BuildHighscoreList(GameObject root)

@@ -226,7 +226,7 @@ namespace Game.Tests.Start
             Assert.Equal(0.8f, Obj("ScenePrefab/TheBoard").transform.localScale.x, 3);
 
             Boot(width: 768, height: 1024);
-            Assert.Equal(8f, Camera.main.orthographicSize);
+            Assert.Equal(9f, Camera.main.orthographicSize);
             Assert.Equal(0, Board.CountMatch3());
         }
     }
