@@ -65,7 +65,7 @@ namespace GemsMatch3Host
                 case "down": Mouse(arg, 0, true); Step(); break;
                 case "move": Mouse(arg, -1, false); Step(); break;
                 case "up": Mouse(arg, 0, false); Step(); break;
-                case "rclick": Mouse(arg, 1, true); Steps(5); Mouse(arg, 1, false); Step(); break;
+                case "rclick": Mouse(arg, 1, true); Steps(3); Mouse(arg, 1, false); Step(); break;
                 case "key": Key(arg); break;
                 case "type": EngineHost.TypeText(arg.Replace("\\b", "\b")); Step(); break;
                 case "ui": Ui(arg); Step(); break;

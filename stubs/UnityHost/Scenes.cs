@@ -28,9 +28,9 @@ namespace GemsMatch3Host
             Progress = new Vector3(-3, -5.2f, 0), Menu = new Vector3(4, -2, 0), Adjust = false
         };
 
-        public static readonly string[] Music = { "msc_m3_jeweled" };
-        public static readonly string[] Speech = { "sfx_m3_jeweled_vox_protect", "sfx_m3_jeweled_vox_technical", "sfx_m3_jeweled_vox_substitutes" };
-        public static readonly string[] Effects = {
+        static readonly string[] Music = { "msc_m3_jeweled" };
+        static readonly string[] Speech = { "sfx_m3_jeweled_vox_protect", "sfx_m3_jeweled_vox_technical", "sfx_m3_jeweled_vox_substitutes" };
+        static readonly string[] Effects = {
             "sfx_m3_jeweled_select", "sfx_m3_jeweled_switch", "sfx_m3_jeweled_switchwrong",
             "sfx_m3_jeweled_dissolve", "sfx_m3_jeweled_dissolve2", "sfx_m3_jeweled_dissolve3",
             "sfx_m3_jeweled_dissolve4", "sfx_m3_jeweled_dissolve5",
@@ -236,9 +236,7 @@ namespace GemsMatch3Host
             EngineHost.RegisterResource("Prefabs/HighscoreEntry", entry);
 
             GameObject audio = EngineHost.CreatePrefab("AudioPrefab");
-            CAudioManagerSettings settings = audio.AddComponent<CAudioManagerSettings>();
-            settings.RuntimePrefabPath = "Sounds/";
-            settings.RuntimeRandomContainerPath = "Sounds/Random/";
+            audio.AddComponent<CAudioManagerSettings>();   // sound prefabs under Sounds/
             EngineHost.RegisterResource("Sounds/AudioPrefab", audio);
             foreach (string s in Music) Sound(s, AudioCategory.Music, 60);
             foreach (string s in Speech) Sound(s, AudioCategory.Speech, 1);
