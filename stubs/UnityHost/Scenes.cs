@@ -280,6 +280,7 @@ namespace GemsMatch3Host
             GameObject go = new GameObject(name);
             go.transform.parent = parent.transform;
             go.transform.localPosition = new Vector3(x, y, z);
+            go.transform.localRotation = Quaternion.identity;
             return go;
         }
 
