@@ -8,6 +8,16 @@ namespace UnityEngine
 {
     public partial class Application
     {
+        // The name the loaded level was registered under (EngineHost.RegisterLevel), or "".
+        public static string loadedLevelName
+        {
+            get
+            {
+                foreach (System.Collections.Generic.KeyValuePair<string, int> pair in Scene.LevelNames)
+                    if (pair.Value == Scene.LoadedLevel) return pair.Key;
+                return "";
+            }
+        }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return EngineHost.IsEditor; } }
         public static bool runInBackground { get; set; }

@@ -7,6 +7,8 @@ namespace UnityEngine
 {
     public partial class Camera : Behaviour
     {
+        // Cameras here always view the whole screen.
+        public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
         float m_Aspect = -1f;
         bool m_HasProjection;
         Matrix4x4 m_Projection;

@@ -3,7 +3,7 @@ using Xunit;
 
 // Issue 9 jobs that need the host's touches and quality levels: the camera rig following the input
 // manager's pinch zoom and one-finger scroll, and the texture quality pick.
-public class Misc2JobTests
+public class CameraInputAndQualityTests
 {
     static void Steps(int n)
     {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 8: a screen with no GUI logic joins CScreenManager, which updates and post-updates it.
-public class ScreenManagerMisc2Tests
+public class ScreenManagerTests
 {
     [Fact]
     public void ScreenManager_ScreenButtonChangesStateOnAClick()
