@@ -33,6 +33,7 @@ namespace Game.Tests.Dialog
         {
             Boot();
             File.WriteAllText("settings.ini", "[Settings]\r\n" + ini);
+            UnityEngine.Random.seed = 7;
             Boot(keepSaves: true);
         }
 
@@ -46,7 +47,12 @@ namespace Game.Tests.Dialog
         [Fact]
         public void RightClickOrCtrlOShowsOneDialogWithTheValuesInForce()
         {
-            BootWithIni("Logo=BG_GIS_CHEM\r\nMusicmute=True\r\nSfxvolume=0.4\r\nplaytime=90\r\nlastBackground=nachthimmel\r\n");
+            // The start picks a random background before the ini is read: the same seed picks the
+            // same one, so the ini names the other.
+            UnityEngine.Random.seed = 7;
+            Boot();
+            string other = CM3FinishManager.Instance.Background.CurrentItem.name == "Nachthimmel" ? "Sonnenaufgang" : "Nachthimmel";
+            BootWithIni("Logo=BG_GIS_CHEM\r\nMusicmute=True\r\nSfxvolume=0.4\r\nplaytime=90\r\nlastBackground=" + other + "\r\n");
             Assert.Null(Options);
             Run("rclick -7 -5");
             CM3OptionForm form = Options;
@@ -59,7 +65,7 @@ namespace Game.Tests.Dialog
             Assert.True(Ctl<CheckBox>("sfxCheckBox").Checked);
             Assert.Equal(40, Ctl<TrackBar>("sfxTrackbar").Value);
             Assert.Equal(100, Ctl<TrackBar>("mscTrackBar").Value);
-            Assert.Equal("Nachthimmel", ((Texture2D)Ctl<ComboBox>("comboBox1").SelectedItem).name);
+            Assert.Equal(other, ((Texture2D)Ctl<ComboBox>("comboBox1").SelectedItem).name);
             Assert.Equal(GemsMatch3.Properties.Resources.logo2.GetPixel(1, 1), ((Bitmap)Ctl<PictureBox>("logo").Image).GetPixel(1, 1));
         }
 
