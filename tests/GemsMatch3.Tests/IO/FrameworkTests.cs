@@ -48,6 +48,9 @@ namespace IO.Tests
         {
             CDralaviaMasterManager mm = CDralaviaMasterManager.Instance;
             mm.DestroyAllManagers();
+            // A clean engine with the one updater the master manager makes on first access.
+            EngineHost.Reset();
+            new GameObject("MasterManagerUpdater").AddComponent<CDralaviaMasterManagerUpdater>();
             RecManager.Calls.Clear();
 
             mm.AddManager<RecManager>("a");

@@ -12,6 +12,9 @@ public class RuntimeJobTests
     static void FreshEngine()
     {
         CDralaviaMasterManager master = CDralaviaMasterManager.Instance;
+        master.DestroyAllManagers();
+        // The static data manager caches its instance for the whole run, as a game makes it once.
+        typeof(CStaticDataManager).GetField("m_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
         EngineHost.Reset();
         new GameObject("MasterManagerUpdater").AddComponent<CDralaviaMasterManagerUpdater>();
     }
