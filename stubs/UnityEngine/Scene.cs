@@ -261,7 +261,7 @@ namespace UnityEngine
                 if (src == null) continue;
                 foreach (FieldInfo f in Fields(src.GetType()))
                 {
-                    object v = CopyValue(f.GetValue(src), f.FieldType, map, 0);
+                    object v = CopyValue(f.GetValue(src), map, 0);
                     if (v != NotCopied) f.SetValue(dst, v);
                 }
                 FillEmptyCollections(dst);
@@ -322,7 +322,7 @@ namespace UnityEngine
                 && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
 
-        static object CopyValue(object v, Type declared, Dictionary<Object, Object> map, int depth)
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
         {
             if (v == null) return null;
             Object o = v as Object;
@@ -339,7 +339,7 @@ namespace UnityEngine
                 Array dst = Array.CreateInstance(t.GetElementType(), src.Length);
                 for (int i = 0; i < src.Length; i++)
                 {
-                    object e = CopyValue(src.GetValue(i), t.GetElementType(), map, depth);
+                    object e = CopyValue(src.GetValue(i), map, depth);
                     dst.SetValue(e == NotCopied ? null : e, i);
                 }
                 return dst;
@@ -350,7 +350,7 @@ namespace UnityEngine
                 IList dst = (IList)Activator.CreateInstance(t);
                 foreach (object e in src)
                 {
-                    object c = CopyValue(e, t.GetGenericArguments()[0], map, depth);
+                    object c = CopyValue(e, map, depth);
                     dst.Add(c == NotCopied ? null : c);
                 }
                 return dst;
@@ -362,7 +362,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsNotSerialized && IsSerialized(f))
                     {
-                        object fv = CopyValue(f.GetValue(v), f.FieldType, map, depth + 1);
+                        object fv = CopyValue(f.GetValue(v), map, depth + 1);
                         if (fv != NotCopied) f.SetValue(copy, fv);
                     }
             return copy;

@@ -36,8 +36,7 @@ namespace GemsMatch3Host
             EngineHost.Step();
             System.Windows.Forms.Application.DoEvents();
             if (!RealTime) return;
-            int rate = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
-            nextFrame = Math.Max(nextFrame + 1.0 / rate, clock.Elapsed.TotalSeconds - 0.25);
+            nextFrame = Math.Max(nextFrame + 1.0 / Rate, clock.Elapsed.TotalSeconds - 0.25);
             double wait = nextFrame - clock.Elapsed.TotalSeconds;
             if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
         }
@@ -88,17 +87,9 @@ namespace GemsMatch3Host
         static void Mouse(string arg, int button, bool down)
         {
             string[] p = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            EngineHost.SetMousePosition(WorldToScreen(Num(p[0]), Num(p[1])));
+            Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(Num(p[0]), Num(p[1]), 0));
+            EngineHost.SetMousePosition(new Vector3(screen.x, screen.y, 0));
             if (button >= 0) EngineHost.SetMouseButton(button, down);
-        }
-
-        /// <summary>The screen pixel an orthographic main camera shows world x,y at.</summary>
-        public static Vector3 WorldToScreen(float x, float y)
-        {
-            Camera cam = Camera.main;
-            Vector3 c = cam.transform.position;
-            float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
-            return new Vector3((x - c.x + w) / (2 * w) * Screen.width, (y - c.y + h) / (2 * h) * Screen.height, 0);
         }
 
         /// <summary>`key Return` or `key ctrl+O`: held for one frame, released on the next.</summary>

@@ -63,17 +63,16 @@ namespace Game.Tests.Start
         public static string At(int x, int y) { return Board.JewelBoard[x, y].name; }
 
         /// <summary>The command text for world position of cell x,y.</summary>
-        public static string Cell(int x, int y)
-        {
-            Vector3 p = Board.JewelBoard[x, y].transform.position;
-            return p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        }
+        public static string Cell(int x, int y) { return Pos(Board.JewelBoard[x, y]); }
 
         /// <summary>Clicks the object at path (a button).</summary>
-        public static void Press(string path)
+        public static void Press(string path) { Run("click " + Pos(Obj(path))); }
+
+        /// <summary>The command text for an object's world position.</summary>
+        static string Pos(GameObject go)
         {
-            Vector3 p = Obj(path).transform.position;
-            Run("click " + p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            Vector3 p = go.transform.position;
+            return p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static void Drag(int ax, int ay, int bx, int by)
