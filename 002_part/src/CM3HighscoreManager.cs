@@ -225,6 +225,7 @@ class CM3HighscoreManager : CDralaviaManagerBase
     public void ShowHighscore()
     {
         highscoreRoot.SetActive(true);
+        UpdateHighscoreList(CM3Globals.playTime);
     }
 
     /// <summary>

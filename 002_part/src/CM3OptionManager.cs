@@ -294,6 +294,7 @@ class CM3OptionManager : CDralaviaManagerBase {
 
 	
 	public void SaveSoundSettings() {
+		WriteIni();
 	}
 	
 	

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 /// <summary>
@@ -196,7 +197,10 @@ public class CAudioManager : CDralaviaManagerBase {
 
     public List<CCategorizedAudio> GetByMatchingNameRegularExpression(string regularExpression) {
         List<CCategorizedAudio> audioList = new List<CCategorizedAudio>();
-
+        foreach (KeyValuePair<string, CCategorizedAudio> pair in m_CategorizedAudios) {
+            if (Regex.IsMatch(pair.Key, regularExpression))
+                audioList.Add(pair.Value);
+        }
         return audioList;
     }
 
@@ -491,7 +495,7 @@ public class CAudioManager : CDralaviaManagerBase {
     /// loaded instances are touched.
     /// </summary>
     public void StopVariant(string _Name) {
-        foreach (KeyValuePair<string, CCategorizedAudio> pair in m_CategorizedAudios) {
+        foreach (KeyValuePair<string, CCategorizedAudio> pair in new List<KeyValuePair<string, CCategorizedAudio>>(m_CategorizedAudios)) {
             if (pair.Key.Contains(_Name)) {
                 if (pair.Value != null)
                     pair.Value.Stop();

@@ -82,6 +82,11 @@ public class CDevManager : CDralaviaManagerBase
         // lookup below is retried until it succeeds.
         TextInit();
         CalcFPS(aTimeElapsed);
+        if (m_fOutputTimer > 0) {
+            m_fOutputTimer -= aTimeElapsed;
+            if (m_fOutputTimer <= 0)
+                outputText.text = "";
+        }
         if(CInputManager.Instance != null && CInputManager.Instance.ActivatedScrolling) CSceneManager.Instance.StartDeviceQualityTest();
 	}
 

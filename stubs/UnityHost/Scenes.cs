@@ -83,7 +83,6 @@ namespace GemsMatch3Host
             // the board: jewels and tiles at local (i, j), row 0 on top (the game's rows count from the
             // top and its jewels fall to +y), so the play objects are turned over; panels over its centre
             GameObject board = Child(scene, "TheBoard", l.Board.x, l.Board.y, 0);
-            board.transform.localScale = new Vector3(l.BoardScale, l.BoardScale, 1);
             if (l.Adjust) board.AddComponent<CM3PlayfieldAdjustment>();
             GameObject inner = Child(board, "GameObject", -3.5f, -3.5f, 0);
             GameObject play = Child(inner, "PlayObjects", 0, 7, 0);
@@ -96,6 +95,8 @@ namespace GemsMatch3Host
             BuildEndscreen(Child(inner, "Endscreen", 3.5f, 3.5f, -3));
             BuildHighscoreList(Child(inner, "HighscoreList", 3.5f, 3.5f, -3));
             BuildOptions(Child(inner, "Options", 3.5f, 3.5f, -3));
+            // scaled once its children are in: parenting keeps world scale, as in Unity
+            board.transform.localScale = new Vector3(l.BoardScale, l.BoardScale, 1);
 
             GameObject progress = Child(scene, "ProgressDisplay", l.Progress.x, l.Progress.y, 0);
             if (l.Adjust) progress.AddComponent<CM3ProgressDisplayAdjustment>();

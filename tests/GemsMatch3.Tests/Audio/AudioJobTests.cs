@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -149,6 +150,18 @@ public class AudioJobTests : IDisposable
         Assert.True(audio.IsPlaying(played));  // looped past its 0.5 s clip
         audio.StopVariant("Step");
         Assert.False(audio.IsPlaying(played));
+
+        // variants not kept leave the list while StopVariant runs over it; a pattern finds the loaded ones
+        audio.Play("Beep", PlayType.Once);
+        foreach (string variant in new[] { "Step_01", "Step_02" })
+        {
+            audio.Play(variant, PlayType.Loop);
+            audio.GetCategorizedAudio(variant).m_KeepGameObject = false;
+        }
+        Assert.Equal(new[] { audio.GetCategorizedAudio("Step_01"), audio.GetCategorizedAudio("Step_02") },
+            audio.GetByMatchingNameRegularExpression("^Step_0[0-9]$").OrderBy(a => a.AudioSource.clip.name));
+        audio.StopVariant("Step");
+        Assert.False(audio.IsPlaying("Step_01") || audio.IsPlaying("Step_02"));
     }
 
     [Fact]

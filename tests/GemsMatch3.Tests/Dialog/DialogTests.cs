@@ -57,6 +57,7 @@ namespace Game.Tests.Dialog
             Run("rclick -7 -5");
             CM3OptionForm form = Options;
             Assert.True(form.Visible);
+            Assert.Same(form, System.Windows.Forms.Application.OpenForms.Cast<Form>().Single());
             Run("key ctrl+O");
             Assert.Same(form, Options);
 

@@ -347,6 +347,8 @@ public class GuiJobTests : IDisposable
         Assert.Equal(60f.ToString("F1") + " info", fps.Text);
         dev.ShowOutputText("saved");
         Assert.Equal("saved", GameObject.Find("OutputText").GetComponent<GUIText>().text);
+        Steps(601);  // its 10 s run out
+        Assert.Equal("", GameObject.Find("OutputText").GetComponent<GUIText>().text);
 
         dev.GUIActive = false;
         Assert.False(fps.enabled);

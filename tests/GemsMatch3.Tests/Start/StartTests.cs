@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -159,6 +160,9 @@ namespace Game.Tests.Start
             Boot(keepSaves: true);
             CM3Highscore best = CM3HighscoreManager.Instance.GetHighscoreRanking(30)[0];
             Assert.Equal("AnnaMari", best.Name);
+            CM3Globals.playTime = 30;
+            Press(Menu + "HighscoreButton");
+            Assert.Equal("1. AnnaMari - 0", Obj("HighscoreList/List").transform.GetChild(0).GetComponent<TextMesh>().text);
         }
 
         [Fact]
@@ -203,6 +207,7 @@ namespace Game.Tests.Start
             Assert.True(CAudioManager.Instance.GetCategoryMute(AudioCategory.Music));
             Assert.Equal(90f / 255f, Obj(Options + "Music").GetComponent<TextMesh>().color.a, 3);
             Assert.Null(Obj(Options + "Music/Mark"));
+            Assert.Contains("MUSICMUTE=True", File.ReadAllLines("settings.ini"));
             Press(Options + "Music");
             Assert.False(CAudioManager.Instance.GetCategoryMute(AudioCategory.Music));
 
@@ -227,6 +232,10 @@ namespace Game.Tests.Start
 
             Boot(width: 768, height: 1024);
             Assert.Equal(9f, Camera.main.orthographicSize);
+            Vector3 first = Board.JewelBoard[0, 0].transform.position, last = Board.JewelBoard[7, 7].transform.position;
+            Assert.Equal(0.9f, Board.JewelBoard[1, 0].transform.position.x - first.x, 3);
+            Assert.Equal(3.5f, (first.y + last.y) / 2, 3);  // TheBoard's centre
+            Assert.Equal(0f, (first.x + last.x) / 2, 3);
             Assert.Equal(0, Board.CountMatch3());
         }
     }
