@@ -149,6 +149,11 @@ public class CDataStorage
             m_Headers[i] = CDataHeader.FromStream(_stream);
         }
 
+        for (int i = 0; i < m_Blocks.Length; ++i)
+        {
+            m_Blocks[i] = new CDataBlock();
+        }
+
         // Tracks blocks already reached so that a start or next index pointing at a used block is
         // cut off instead of looping or being shared.
         bool[] loaded = new bool[m_Blocks.Length];
@@ -275,6 +280,17 @@ public class CDataStorage
     public void WriteDataBlock(int _BlockId, byte[] _Data, int _Version)
     {
         CDataHeader DataHeader = GetDataHeaderForId(_BlockId);
+
+        // The slot's own blocks and the free ones must hold the data, else nothing is changed.
+        int missingBlocks = Math.Max(1, (_Data.Length + m_BlockDataSize - 1) / m_BlockDataSize);
+        for (int i = DataHeader.m_StartBlockIdx; i >= 0; i = m_Blocks[i].m_NextBlockIdx) --missingBlocks;
+        for (int i = 0; i < m_NumBlocks; ++i) if (m_Blocks[i].IsFree) --missingBlocks;
+        if (missingBlocks > 0)
+        {
+            LogError("No more free blocks available");
+            return;
+        }
+
         CDataBlock CurrentBlock = GetStartBlockForHeader(DataHeader);
 
         // A new size or version makes the header dirty even when no block content changes, since
@@ -292,8 +308,8 @@ public class CDataStorage
         {
             CDataBlock NextDataBlock = DataBlock;
             // Reuses the existing chain and only takes a free block once the chain runs out. Extra
-            // blocks beyond the new size stay linked and are not freed. If no block is free the
-            // index is -1 and the array access fails.
+            // blocks beyond the new size stay linked and are not freed. The check above left enough
+            // free blocks.
             int NextBlockIdx = NextDataBlock.m_NextBlockIdx < 0 ? GetEmptyBlockIdx() : NextDataBlock.m_NextBlockIdx;
             NextDataBlock.m_NextBlockIdx = NextBlockIdx;
             DataBlock = m_Blocks[NextBlockIdx];
@@ -335,16 +351,17 @@ public class CDataStorage
             return _Data;
         }
 
+        // A slot never written holds no data, and reading it takes no block.
+        if (DataHeader.m_StartBlockIdx < 0) return _Data != null ? _Data : new byte[0];
+
         CDataBlock CurrentBlock = GetStartBlockForHeader(DataHeader);
 
         CDataBlock DataBlock = CurrentBlock;
 
-        // A caller array that is larger than the data is kept, and the extra bytes go into the
-        // last block's count below.
+        // A caller array that is larger than the data is kept; only the blocks' used bytes are
+        // copied into it.
         if (_Data == null || _Data.Length < DataHeader.DataSize) _Data = new byte[DataHeader.DataSize];
         
-        // CopyToArray also sets each block's used size from the amount copied, so reading changes
-        // block state.
         int offset = DataBlock.CopyToArray(_Data, 0, m_BlockDataSize);
 
         while (offset < DataHeader.DataSize)
@@ -415,7 +432,8 @@ public class CDataStorage
         if (_DataHeader.m_StartBlockIdx < 0)
         {
             int emptyBlockIdx = GetEmptyBlockIdx();
-            // The -1 result is still used as an index below, which throws.
+            // WriteDataBlock checks for free blocks first, and reads take no block, so -1 does not
+            // reach the index below.
             if (emptyBlockIdx < 0) LogError("No more free blocks available");
 
             InitialBlock = m_Blocks[emptyBlockIdx];
@@ -634,14 +652,15 @@ public class CDataStorage
             if (m_Data == null) m_Data = new byte[_BlockDataSize];
             int amountofdatatocopy = Math.Min(_Data.Length - _Offset, _BlockDataSize);
             
+            int oldSize = UsedSize;
             UsedSize = amountofdatatocopy;
             Buffer.BlockCopy(_Data, _Offset, m_Data, 0, amountofdatatocopy);        
             
             int oldCrc = m_Crc;
-            // The checksum is over the whole buffer, including stale bytes past the used size, and
-            // only a changed checksum marks the block dirty.
+            // The checksum is over the whole buffer, including stale bytes past the used size, so
+            // a changed used size marks the block dirty as well as a changed checksum.
             m_Crc = (int)CChecksumCalculator.Instance.ComputeChecksum(m_Data);
-            if(oldCrc != m_Crc)
+            if(oldCrc != m_Crc || oldSize != UsedSize)
                 IsDirty = true;
 
             _Offset += amountofdatatocopy;
@@ -651,10 +670,8 @@ public class CDataStorage
         internal int CopyToArray(byte[] _Data, int _Offset, int _BlockDataSize)
         {
             
-            int amountofdatatocopy = Math.Min(_Data.Length - _Offset, _BlockDataSize);
-            UsedSize = amountofdatatocopy;
+            int amountofdatatocopy = Math.Min(_Data.Length - _Offset, UsedSize);
 
-            // A block the caller's array cannot reach is set to a used size of 0 here.
             if (amountofdatatocopy == 0) return _Offset;
 
             if (m_Data == null) m_Data = new byte[_BlockDataSize];

@@ -37,58 +37,63 @@ public class CDralaviaLocaConverter
         }
 
         XmlNodeList texts = document.DocumentElement.GetElementsByTagName("text");
-        foreach (XmlNode text in texts)
+        try
         {
-            int ID = 0;
-            bool idNodeFound = false;
-            foreach (XmlNode node in text.ChildNodes)
+            foreach (XmlNode text in texts)
             {
-                if (node.NodeType == XmlNodeType.Element && node.Name == "id_text")
-                {
-                    ID = System.Convert.ToInt32(node.InnerText);
-                    idNodeFound = true;
-                    break;
-                }
-            }
-            if (!idNodeFound) throw new InvalidOperationException("Invalid format. Expected ID tag");
-
-            CDralaviaDebug.Log("Converting text with id " + ID + " to binary format");
-
-            foreach (KeyValuePair<string, BinaryWriter> kvp in binaryWriters)
-            {
-                string language = kvp.Key;
-                BinaryWriter bw = kvp.Value;
-
-                string rowText = "";
-                bool languageFound = false;
+                int ID = 0;
+                bool idNodeFound = false;
                 foreach (XmlNode node in text.ChildNodes)
                 {
-                    // Only element children count, and a repeated language tag leaves the last
-                    // one.
-                    if (node.NodeType == XmlNodeType.Element && node.Name == language)
+                    if (node.NodeType == XmlNodeType.Element && node.Name == "id_text")
                     {
-                        rowText = node.InnerText;
-                        languageFound = true;
+                        ID = System.Convert.ToInt32(node.InnerText);
+                        idNodeFound = true;
+                        break;
                     }
                 }
+                if (!idNodeFound) throw new InvalidOperationException("Invalid format. Expected ID tag");
 
-                if (languageFound == false)
+                CDralaviaDebug.Log("Converting text with id " + ID + " to binary format");
+
+                foreach (KeyValuePair<string, BinaryWriter> kvp in binaryWriters)
                 {
-                    throw new InvalidOperationException("Translation for language " + language + " for ID "
-                                                        + ID + " not found.");
-                }
+                    string language = kvp.Key;
+                    BinaryWriter bw = kvp.Value;
 
-                // Record layout: a 4-byte id, a length-prefixed string, then a zero byte. Id 5
-                // with "Hi" takes 4 + 1 + 2 + 1 = 8 bytes.
-                bw.Write(ID);
-                bw.Write(rowText);
-                bw.Write((byte) 0);
+                    string rowText = "";
+                    bool languageFound = false;
+                    foreach (XmlNode node in text.ChildNodes)
+                    {
+                        // Only element children count, and a repeated language tag leaves the last
+                        // one.
+                        if (node.NodeType == XmlNodeType.Element && node.Name == language)
+                        {
+                            rowText = node.InnerText;
+                            languageFound = true;
+                        }
+                    }
+
+                    if (languageFound == false)
+                    {
+                        throw new InvalidOperationException("Translation for language " + language + " for ID "
+                                                            + ID + " not found.");
+                    }
+
+                    // Record layout: a 4-byte id, a length-prefixed string, then a zero byte. Id 5
+                    // with "Hi" takes 4 + 1 + 2 + 1 = 8 bytes.
+                    bw.Write(ID);
+                    bw.Write(rowText);
+                    bw.Write((byte) 0);
+                }
             }
         }
-
-        foreach (BinaryWriter bw in binaryWriters.Values)
+        finally
         {
-            bw.Close();
+            foreach (BinaryWriter bw in binaryWriters.Values)
+            {
+                bw.Close();
+            }
         }
     }
 }

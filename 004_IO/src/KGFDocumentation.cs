@@ -16,7 +16,7 @@ public class KGFDocumentation : MonoBehaviour
 		path = Path.Combine(path,"files");
 		path += Path.DirectorySeparatorChar;
 		path += "documentation.html";
-		path.Replace('/',Path.DirectorySeparatorChar);
+		path = path.Replace('/',Path.DirectorySeparatorChar);
 		Application.OpenURL("file://" + path);
 	}
 }

@@ -103,6 +103,13 @@ namespace IO.Tests
             Assert.Equal(Bytes(150, 1), loaded.ReadDataBlock(0, null));
             Assert.Equal(Bytes(10, 2), loaded.ReadDataBlock(2, null, 3));
             Assert.Null(loaded.ReadDataBlock(2, null, 4));
+
+            // Slot 1 takes the four free blocks; then neither a longer slot 2 nor a new slot 3 fits,
+            // and slot 2 keeps its data.
+            loaded.WriteDataBlock(1, Bytes(200, 3));
+            loaded.WriteDataBlock(2, Bytes(60, 4), 5);
+            loaded.WriteDataBlock(3, Bytes(1, 4));
+            Assert.Equal(Bytes(10, 2), loaded.ReadDataBlock(2, null, 3));
         }
 
         [Fact]
@@ -126,6 +133,17 @@ namespace IO.Tests
             loaded = new CDataStorage(8, 4, 64);
             loaded.Load(file);
             Assert.Equal(prefix, loaded.ReadDataBlock(1, null, 2));
+
+            // Shorter data before a save, then longer data of the same bytes: the block's size is
+            // saved as well.
+            storage.WriteDataBlock(0, Bytes(100, 5));
+            storage.WriteDataBlock(0, Bytes(40, 5));
+            storage.Save(file);
+            storage.WriteDataBlock(0, Bytes(52, 5));
+            storage.Save(file);
+            loaded = new CDataStorage(8, 4, 64);
+            loaded.Load(file);
+            Assert.Equal(Bytes(52, 5), loaded.ReadDataBlock(0, null));
         }
 
         [Fact]
