@@ -82,6 +82,9 @@ public class CM3BackgroundTile: MonoBehaviour
         forthAndBackRenderer = new SpriteRenderer[2];
         forthAndBackRenderer[0] = transform.Find("back").GetComponent<SpriteRenderer>();
         forthAndBackRenderer[1] = transform.Find("forth").GetComponent<SpriteRenderer>();
+        // A tile that wakes before any InitForthAlpha saves its own forth alpha first, so the draw
+        // below does not write NaN into it.
+        if (float.IsNaN(forthAlpha)) InitForthAlpha();
 
         // Setting it through the property draws the tile fully visible and leaves fading false.
         FadePercentage = 1.0f;

@@ -149,10 +149,10 @@ class CM3EquipmentSpawn : MonoBehaviour
 
         // if we are gonna make it small... we should approximate it through distance
         float _newDistance = Vector3.Distance(transform.position, positionToGo);
-        // The scale shrinks linearly with the distance left: at half the distance it is
+        // The world scale shrinks linearly with the distance left: at half the distance it is
         // targetScale plus half of scaleDiff.
         float _newScale = targetScale + scaleDiff * (_newDistance / distance );
-        transform.localScale = new Vector3(_newScale, _newScale, _newScale);
+        transform.localScale = new Vector3(_newScale, _newScale, _newScale) / transform.parent.lossyScale.x;
 
         // once we reach our goal count it and go back to the pool
         if (_newDistance < 0.001f)

@@ -41,7 +41,7 @@ public partial class CM3OptionForm : Form
         if (this.comboBox1.SelectedItem != null)
             CM3FinishManager.Instance.Background.ChangeBackground((Texture2D)this.comboBox1.SelectedItem);
 
-        if (this.playTimeComboBox != null)
+        if (this.playTimeComboBox.SelectedItem != null)
             CM3Globals.playTime = (int)this.playTimeComboBox.SelectedItem;
 
         CAudioManager.Instance.SetCategoryMute(AudioCategory.Music, !musicCheckBox.Checked);
@@ -67,8 +67,8 @@ public partial class CM3OptionForm : Form
             CM3FinishManager.Instance.Background.LoadPNGsAsBackgrounds(ofd.FileNames);
             // Reloads the list so the imported textures appear.
             this.RefreshData();
-            ofd.Dispose();
         }
+        ofd.Dispose();
     }
 
     private void quitButton_Click(object sender, System.EventArgs e)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.Start.Play;
@@ -58,6 +59,8 @@ namespace Game.Tests.Start
         public void MatchRemovesLineLightsTilesScoresAndRefills()
         {
             Started();
+            GameObject spawns = Obj("EquipmentSpawn");
+            spawns.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
             int[] s = FindSwap(true);
             Drag(s[0], s[1], s[2], s[3]);
             Wait(0.3f);
@@ -68,6 +71,11 @@ namespace Game.Tests.Start
             Wait(4);
             int points = new[] { "3Combo", "4Combo", "5Combo" }.Sum(c => int.Parse(Text("ScenePrefab/ProgressDisplay/" + c + "/PointsText")));
             Assert.True(points >= 50);
+            // landed equipment has the size of the scoreboard item it flew to
+            float size = Obj("ScenePrefab/ProgressDisplay/3Combo/1Ring").transform.lossyScale.x;
+            CM3EquipmentSpawn[] landed = spawns.GetComponentsInChildren<CM3EquipmentSpawn>(true).Where(e => !e.gameObject.activeSelf).ToArray();
+            Assert.NotEmpty(landed);
+            Assert.All(landed, e => Assert.Equal(size, e.transform.lossyScale.x, 3));
             Assert.DoesNotContain(Board.JewelBoard.Cast<GameObject>(), j => j == null);
             Assert.Equal(0, Board.CountMatch3());
         }
@@ -125,9 +133,15 @@ namespace Game.Tests.Start
         public void AllTilesLitWinsJewelsFallTilesFadeEndScreenStarts()
         {
             Started();
+            // a tile made and set up as InitForthAlpha says, in a program that has saved no alpha yet
+            typeof(CM3BackgroundTile).GetField("forthAlpha", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, float.NaN);
+            CM3BackgroundTile tile = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/Items/Background"))).GetComponent<CM3BackgroundTile>();
+            tile.InitForthAlpha();
+            tile.FadeIn();
             foreach (CM3BackgroundTile t in Board.BackgroundTiles) t.FadeIn();
             Wait(2.5f);
             Assert.False(Board.isActive);
+            Assert.Equal(0.5f, tile.transform.Find("forth").GetComponent<SpriteRenderer>().color.a);
             Assert.True(Obj("ScenePrefab/TheBoard/GameObject/Background").GetComponent<MeshRenderer>().enabled);
             Wait(12);
             Assert.Null(Obj("ScenePrefab/ProgressDisplay"));
