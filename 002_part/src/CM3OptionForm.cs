@@ -19,11 +19,12 @@ public partial class CM3OptionForm : Form
         this.musicCheckBox.Checked = !CAudioManager.Instance.GetCategoryMute(AudioCategory.Music);
         this.sfxCheckBox.Checked = !CAudioManager.Instance.GetCategoryMute(AudioCategory.SoundEffects);
         this.speechCheckBox.Checked = !CAudioManager.Instance.GetCategoryMute(AudioCategory.Speech);
-        // Category volumes run from 0 to 1 and the trackbars from 0 to 100. The cast truncates, so
-        // 0.755 becomes 75. A stored volume outside 0 to 1 makes the Value setter throw.
-        this.sfxTrackbar.Value = (int)(CAudioManager.Instance.GetCategoryVolume(AudioCategory.SoundEffects) * 100);
-        this.mscTrackBar.Value = (int)(CAudioManager.Instance.GetCategoryVolume(AudioCategory.Music) * 100);
-        this.speechTrackBar.Value = (int)(CAudioManager.Instance.GetCategoryVolume(AudioCategory.Speech) * 100);
+        // Category volumes run from 0 to 1 and the trackbars from 0 to 100. Rounding keeps a volume
+        // that a trackbar set, such as 0.53, at 53. A stored volume outside 0 to 1 makes the Value
+        // setter throw.
+        this.sfxTrackbar.Value = Mathf.RoundToInt(CAudioManager.Instance.GetCategoryVolume(AudioCategory.SoundEffects) * 100);
+        this.mscTrackBar.Value = Mathf.RoundToInt(CAudioManager.Instance.GetCategoryVolume(AudioCategory.Music) * 100);
+        this.speechTrackBar.Value = Mathf.RoundToInt(CAudioManager.Instance.GetCategoryVolume(AudioCategory.Speech) * 100);
     }
 
     public void RefreshData()

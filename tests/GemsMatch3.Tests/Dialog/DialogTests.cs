@@ -114,7 +114,7 @@ namespace Game.Tests.Dialog
             backgrounds.SelectedItem = backgrounds.Items.Cast<Texture2D>().First(t => t != CM3FinishManager.Instance.Background.CurrentItem);
             Ctl<ComboBox>("playTimeComboBox").SelectedItem = 60;
             Ctl<CheckBox>("speechCheckBox").Checked = false;
-            Ctl<TrackBar>("sfxTrackbar").Value = 25;
+            Ctl<TrackBar>("sfxTrackbar").Value = 53;
 
             Ctl<Button>("accept").PerformClick();
             Host.Step();
@@ -123,10 +123,12 @@ namespace Game.Tests.Dialog
             Assert.True(UnityEngine.Screen.fullScreen);
             Assert.Same(backgrounds.SelectedItem, CM3FinishManager.Instance.Background.CurrentItem);
             Assert.Equal(60, CM3GameProgressManager.Instance.TimeLeft);
-            Assert.Equal(0.25f, Audio.GetCategoryVolume(AudioCategory.SoundEffects));
+            Assert.Equal(0.53f, Audio.GetCategoryVolume(AudioCategory.SoundEffects));
             string[] ini = File.ReadAllLines("settings.ini");
             Assert.Subset(ini.ToHashSet(), new[] { "[SETTINGS]", "LOGO=BG_MELVINIX", "PLAYTIME=60", "SPEECHMUTE=True", "MUSICMUTE=False",
-                "SFXVOLUME=0.25", "LASTBACKGROUND=" + ((Texture2D)backgrounds.SelectedItem).name }.ToHashSet());
+                "SFXVOLUME=0.53", "LASTBACKGROUND=" + ((Texture2D)backgrounds.SelectedItem).name }.ToHashSet());
+            Run("key ctrl+O");
+            Assert.Equal(53, Ctl<TrackBar>("sfxTrackbar").Value);
         }
 
         [Fact]
