@@ -185,8 +185,8 @@ public class CDevManager : CDralaviaManagerBase
 
     /// <summary>
     /// Shows the mean frame rate over the last 60 frame times. For example, 60 frames of 0.02 s sum
-    /// to 1.2 s, which gives 50 fps. Slots not yet written stay zero, so the first 59 readings
-    /// average fewer frames.
+    /// to 1.2 s, which gives 50 fps. Until 60 frames are written, only the written ones count, and
+    /// nothing is shown while they add up to no time.
     /// </summary>
     protected virtual void CalcFPS(float aTimeElapsed) {
         if (m_bEnableFpsText == true && GUIActive) {
@@ -199,10 +199,13 @@ public class CDevManager : CDralaviaManagerBase
             for (int i = 0; i < 60; ++i) {
                 total += m_FrameTimes[i];
             }
-            float fps = 60.0f / total;
+            if (fpsCount < 60 && aTimeElapsed > 0)
+                fpsCount++;
+            float fps = fpsCount / total;
             m_TimerIdx++;
 
-            fpsText.Text = string.Format("{0:F1} {1}", fps, m_InfoText);   
+            if (total > 0)
+                fpsText.Text = string.Format("{0:F1} {1}", fps, m_InfoText);   
         }
     }
 

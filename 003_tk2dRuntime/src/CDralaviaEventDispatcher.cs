@@ -127,10 +127,13 @@ public void DispatchDralaviaEvent( int aEventId, object aEventData ){
  * @param aEventId the id of the event
  */
 public void DispatchDralaviaEvent( object aSource, int aEventId, object aEventData ){ 
+  // A dispatch from inside a listener leaves the list locked; the outermost one applies the changes.
+  bool bNested = m_bLockedForModification;
   m_bLockedForModification = true;
   foreach( IDralaviaEventListener listener in m_Listeners ) {
 	listener.OnDralaviaEvent( aSource, aEventId, aEventData );
   }
+  if( bNested ) return;
   m_bLockedForModification = false;
 
   // update the listener list

@@ -37,7 +37,7 @@ public class CEffectControl : MonoBehaviour {
 	public virtual void StartEffect( int _idx )
 	{
 		// check effect
-		if (EffectObjects != null)
+		if (EffectObjects != null && EffectObjects.Length > 0)
 		{
 			// Out-of-range indices are clamped, so -3 starts effect 0 and 99 with five effects
 			// starts effect 4.

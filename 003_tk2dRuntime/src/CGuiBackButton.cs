@@ -7,11 +7,14 @@ public class CGuiBackButton : CGuiButton {
 	// Use this for update
 	public override void ScreenUpdate()
 	{
-		// On a hardware back release, this button claims the highest priority and fires its event
-		// before the normal update runs.
-		if(CInputManager.IsBackKeyReleased())
+		// On a hardware back release, a visible, enabled and unlocked back button claims the highest
+		// priority and fires its event before the normal update runs.
+		if(CInputManager.IsBackKeyReleased() && IsVisible() && Enabled && !m_bLocked)
 		{
-			// MaxValue ensures no other button can outrank it during this frame.
+			// MaxValue ensures no other button can outrank it during this frame; the change an
+			// earlier button asked for this frame is cancelled.
+			if(null != HighestPriorityButton)
+				HighestPriorityButton.NextState = CStateObjects.EState.STATE_EOL;
 			HighestPriority = float.MaxValue;
 			HighestPriorityButton = this;
 			SetMouseOver(true);

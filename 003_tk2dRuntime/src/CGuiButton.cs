@@ -39,7 +39,7 @@ public class CGuiButton : CGuiElement
   /// Starts locked, so no button events fire until Fire1 has been released once. This keeps a press
   /// that was already held from triggering a newly shown button.
   /// </summary>
-  private bool        m_bLocked = true;
+  protected bool      m_bLocked = true;
   private object      m_UserData;
   private CGuiButtonGroupCallback m_GroupCallback;
   private CGuiButtonGroup m_ButtonGroup;

@@ -126,11 +126,15 @@ public class CLogicManager : CDralaviaManagerBase
 	{
 		// Remove all Logics
 		RemoveAllLogics();
-		// Queued commands only run inside the update, so this pumps it until the queue is empty. A
-		// REMOVE_ALL that keeps waiting on a logic whose m_bScreenInit never turns true loops here
-		// forever.
-		while (m_LogicCommands.Count > 0)
+		// Queued commands only run inside the update, so this pumps it while the queue gets shorter.
+		// No frame passes here, so a command that waits on a screen, or an update skipped while the
+		// debug logger is visible, stays queued instead of looping forever.
+		int commandsLeft = int.MaxValue;
+		while (m_LogicCommands.Count > 0 && m_LogicCommands.Count < commandsLeft)
+		{
+			commandsLeft = m_LogicCommands.Count;
 			OnUpdateManager(0.0f);
+		}
 
 		instance = null;
 	}
@@ -501,9 +505,8 @@ public class CLogicManager : CDralaviaManagerBase
 		}
 		else
 		{
-			// A blocked manager drops the command but still returns true, so it is not requeued. A
-			// null Logic here, as in REMOVE_ALL, throws.
-			CDralaviaDebug.LogWarning("Warning CLogicManager is blocked. Cannot execute command: " + _Command.Command + " Logic: " + _Command.Logic.ToString(), CDralaviaLogType.LOGIC);
+			// A blocked manager drops the command but still returns true, so it is not requeued.
+			CDralaviaDebug.LogWarning("Warning CLogicManager is blocked. Cannot execute command: " + _Command.Command + " Logic: " + _Command.Logic, CDralaviaLogType.LOGIC);
 		}
 			
 		return true;

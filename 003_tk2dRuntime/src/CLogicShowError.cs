@@ -121,8 +121,9 @@ public class CLogicShowError : CLogicGui
             }
         }
 
-        // Fire1 dismisses; this is checked even before the text has appeared.
-        if( Input.GetButton( "Fire1" ) == true )
+        // A Fire1 press dismisses; one already held when the overlay appeared does not. This is
+        // checked even before the text has appeared.
+        if( Input.GetButtonDown( "Fire1" ) == true )
         {
             if( m_bFatal == false )
             {

@@ -198,6 +198,20 @@ public class CProgressBar
 				Verts[2] = new Vector2(m_OrigVerts[0].x + 0f * m_VertSize.x, m_OrigVerts[0].y - val * m_VertSize.y);
 				Verts[3] = new Vector2(m_OrigVerts[1].x + 0f * m_VertSize.x, m_OrigVerts[1].y - val * m_VertSize.y);
 				break;
+			
+			case EVertMode.GROW_RIGHT_TO_LEFT:
+				Verts[0] = new Vector2(m_OrigVerts[1].x - val * m_VertSize.x, m_OrigVerts[1].y);
+				Verts[1] = m_OrigVerts[1];
+				Verts[2] = new Vector2(m_OrigVerts[3].x - val * m_VertSize.x, m_OrigVerts[3].y);
+				Verts[3] = m_OrigVerts[3];
+				break;
+			
+			case EVertMode.GROW_TOP_TO_BOTTOM:
+				Verts[0] = new Vector2(m_OrigVerts[2].x + 0f * m_VertSize.x, m_OrigVerts[2].y + val * m_VertSize.y);
+				Verts[1] = new Vector2(m_OrigVerts[3].x + 0f * m_VertSize.x, m_OrigVerts[3].y + val * m_VertSize.y);
+				Verts[2] = m_OrigVerts[2];
+				Verts[3] = m_OrigVerts[3];
+				break;
 		}
 	
 		m_Mesh.vertices = Verts;
@@ -211,8 +225,13 @@ public class CProgressBar
 		float valMax = m_fMinNormalized + m_fDifNormalized * _fValueMax;
 		float valMin = m_fMinNormalized + m_fDifNormalized * _fValueMin;
 		
+		// Inverting both ends turns the segment around, so the ends swap to keep min below max.
 		if (m_bInverse)
-			valMax = 1f - valMax;
+		{
+			float valInverseMax = 1f - valMin;
+			valMin = 1f - valMax;
+			valMax = valInverseMax;
+		}
 		
 		//UV
 		Vector2[] UV = new Vector2[4];
@@ -264,6 +283,20 @@ public class CProgressBar
 				Verts[2] = new Vector2(m_OrigVerts[0].x + 0f * m_VertSize.x, m_OrigVerts[0].y - valMax * m_VertSize.y);
 				Verts[3] = new Vector2(m_OrigVerts[1].x + 0f * m_VertSize.x, m_OrigVerts[1].y - valMax * m_VertSize.y);
 				break;
+				
+			case EVertMode.GROW_RIGHT_TO_LEFT:
+				Verts[0] = new Vector2(m_OrigVerts[1].x - valMax * m_VertSize.x, m_OrigVerts[1].y);
+				Verts[1] = new Vector2(m_OrigVerts[1].x - valMin * m_VertSize.x, m_OrigVerts[1].y);
+				Verts[2] = new Vector2(m_OrigVerts[3].x - valMax * m_VertSize.x, m_OrigVerts[3].y);
+				Verts[3] = new Vector2(m_OrigVerts[3].x - valMin * m_VertSize.x, m_OrigVerts[3].y);
+				break;
+				
+			case EVertMode.GROW_TOP_TO_BOTTOM:
+				Verts[0] = new Vector2(m_OrigVerts[2].x + 0f * m_VertSize.x, m_OrigVerts[2].y + valMax * m_VertSize.y);
+				Verts[1] = new Vector2(m_OrigVerts[3].x + 0f * m_VertSize.x, m_OrigVerts[3].y + valMax * m_VertSize.y);
+				Verts[2] = new Vector2(m_OrigVerts[2].x + 0f * m_VertSize.x, m_OrigVerts[2].y + valMin * m_VertSize.y);
+				Verts[3] = new Vector2(m_OrigVerts[3].x + 0f * m_VertSize.x, m_OrigVerts[3].y + valMin * m_VertSize.y);
+				break;
 		}
 	
 		m_Mesh.vertices = Verts;
@@ -283,6 +316,6 @@ public class CProgressBar
 	{
 		m_fMin = _fMin;
 		m_fMax = _fMax;
-		m_fDif = m_fMaxNormalized - m_fMinNormalized;
+		m_fDif = m_fMax - m_fMin;
 	}
 }

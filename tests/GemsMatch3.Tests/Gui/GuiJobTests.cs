@@ -68,10 +68,13 @@ public class GuiJobTests : IDisposable
         try
         {
             CLogicManager lm = CLogicManager.Instance;
-            lm.BlockManager(false);
-            EngineHost.Step();
-            foreach (CLogic l in lm.LogicList)
-                l.m_bScreenInit = true;
+            if (lm != null) // null once a test quit or removed it
+            {
+                lm.BlockManager(false);
+                EngineHost.Step();
+                foreach (CLogic l in lm.LogicList)
+                    l.m_bScreenInit = true;
+            }
             CDralaviaMasterManager.Instance.DestroyAllManagers();
         }
         finally
@@ -137,6 +140,13 @@ public class GuiJobTests : IDisposable
         Assert.Same(a, lm.GetLogicByIdentifier("a"));
         Assert.Equal(new[] { "A.Params", "A.Load", "A.Start", "A.Update" }, Log);
 
+        lm.BlockManager(true);
+        lm.RemoveAllLogics(); // dropped while blocked; the frame goes on
+        Log.Clear();
+        EngineHost.Step();
+        lm.BlockManager(false);
+        Assert.Equal(new[] { "A.Update" }, Log);
+
         B b = lm.AddLogicExclusive<B>();
         lm.AddLogic<C>();
         Log.Clear();
@@ -165,6 +175,15 @@ public class GuiJobTests : IDisposable
         EngineHost.Step();
         Assert.Equal("LogicScene", Application.loadedLevelName);
         Assert.NotNull(GameObject.Find("FromScene"));
+
+        // Removed while a GUI logic still waits for its screen, which no frame will bring: it returns.
+        lm.AddLogic<Menu>();
+        EngineHost.Step();
+        System.Threading.Thread removal = new System.Threading.Thread(() => CDralaviaMasterManager.Instance.RemoveManager("LogicManager"));
+        removal.IsBackground = true;
+        removal.Start();
+        Assert.True(removal.Join(5000));
+        Assert.Null(CLogicManager.Instance);
     }
 
     [Fact]
@@ -217,6 +236,9 @@ public class GuiJobTests : IDisposable
             optB.EventIdentifier = "OptB";
             optA.Selected = true;
             Child<CGuiBackButton>(root, "Back", new Vector3(300f, 0f, 0f)).EventIdentifier = "Back";
+            CGuiBackButton hidden = Child<CGuiBackButton>(root, "HiddenBack", new Vector3(300f, 100f, 0f));
+            hidden.EventIdentifier = "HiddenBack";
+            hidden.RenderActive = false;
         });
         Assert.True(optA.Selected);
 
@@ -315,12 +337,15 @@ public class GuiJobTests : IDisposable
         CLogicManager lm = CLogicManager.Instance;
         CLogicShowError.FontName = "ErrorFont";
         new GameObject("ErrorFont").AddComponent<tk2dFontData>().material = new Material("font");
+        EngineHost.SetMouseButton(0, true); // held from before the overlay shows: it stays
         lm.AddLogic<Failing>();
         Steps(4);
         Assert.NotNull(lm.GetLogic<CLogicShowError>());
         Assert.Equal(1, lm.NumExclusiveLogics);
         Assert.Contains("boom", GameObject.Find("GuiScreen").GetComponentInChildren<tk2dTextMesh>().text);
 
+        EngineHost.SetMouseButton(0, false);
+        EngineHost.Step();
         EngineHost.SetMouseButton(0, true);
         Steps(2);
         EngineHost.SetMouseButton(0, false);
@@ -334,6 +359,7 @@ public class GuiJobTests : IDisposable
         EngineHost.SetMouseButton(0, true);
         EngineHost.Step();
         Assert.True(EngineHost.QuitRequested);
+        Assert.Null(CLogicManager.Instance); // the quit removed it, blocked as it was
     }
 
     [Fact]
@@ -400,9 +426,7 @@ public class GuiJobTests : IDisposable
         Assert.False(popup.IsActive());
         Assert.Equal(new[] { "out", "in", "out" }, Log);
 
-        Mesh mesh = new Mesh();
-        mesh.vertices = new[] { new Vector3(0f, 0f, 0f), new Vector3(100f, 0f, 0f), new Vector3(0f, -20f, 0f), new Vector3(100f, -20f, 0f) };
-        mesh.uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
+        Mesh mesh = Quad();
         CGuiImage background = new GameObject("Background").AddComponent<CGuiImage>();
         CProgressBarWithBG bar = new CProgressBarWithBG();
         bar.Init(background, mesh, false, EUVMode.GROW_LEFT_TO_RIGHT, EVertMode.GROW_LEFT_TO_RIGHT);
@@ -413,5 +437,24 @@ public class GuiJobTests : IDisposable
         bar.Visible = false;
         Assert.False(background.RenderActive);
         Assert.False(bar.Visible);
+
+        CProgressBar inverse = new CProgressBar();
+        inverse.Init(mesh = Quad(), true, EUVMode.GROW_LEFT_TO_RIGHT, EVertMode.GROW_LEFT_TO_RIGHT);
+        inverse.SetValueNormalized(0.2f, 0.6f); // inverted: 0.4 to 0.8
+        Assert.Equal(40f, mesh.vertices[0].x, 3);
+        Assert.Equal(80f, mesh.vertices[1].x, 3);
+        CProgressBar fromRight = new CProgressBar();
+        fromRight.Init(mesh = Quad(), false, EUVMode.GROW_LEFT_TO_RIGHT, EVertMode.GROW_RIGHT_TO_LEFT);
+        fromRight.SetValueNormalized(0.25f);
+        Assert.Equal(75f, mesh.vertices[0].x, 3);
+        Assert.Equal(100f, mesh.vertices[1].x, 3);
+    }
+
+    static Mesh Quad()
+    {
+        Mesh mesh = new Mesh();
+        mesh.vertices = new[] { new Vector3(0f, 0f, 0f), new Vector3(100f, 0f, 0f), new Vector3(0f, -20f, 0f), new Vector3(100f, -20f, 0f) };
+        mesh.uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
+        return mesh;
     }
 }

@@ -224,11 +224,12 @@ public class MiscJobTests
             a.onEvent = null;
             dispatcher.AddDralaviaEventListener(b);
             dispatcher.RemoveDralaviaEventListener(c);
+            dispatcher.DispatchDralaviaEvent(9); // nested, with the changes still pending
         };
 
         dispatcher.DispatchDralaviaEvent(1);
         dispatcher.DispatchDralaviaEvent(2);
-        Assert.Equal(new string[] { "a1", "c1", "a2", "b2" }, log.ToArray());
+        Assert.Equal(new string[] { "a1", "a9", "c9", "c1", "a2", "b2" }, log.ToArray());
     }
 
     [Fact]
