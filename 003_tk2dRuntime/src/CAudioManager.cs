@@ -133,7 +133,9 @@ public class CAudioManager : CDralaviaManagerBase {
         m_AudioPrefabsContainer = new GameObject("AudioPrefabsContainer");
         // Every audio instance created later is parented under this container.
         m_AudioPrefabsContainer.AddComponent<CDontDestroyOnLoad>();
-        m_AudioPrefabsContainer.AddComponent<AudioListener>();
+        // A listener of its own only where the scene has none (global or on a camera).
+        if (GameObject.FindObjectOfType(typeof(AudioListener)) == null)
+            m_AudioPrefabsContainer.AddComponent<AudioListener>();
 
         m_DuckingPrimaryAudios = new List<CCategorizedAudio>();
     }

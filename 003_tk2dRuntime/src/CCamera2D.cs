@@ -439,8 +439,8 @@ public class CCamera2D : MonoBehaviour
   public virtual float SetCameraOrthoSize (float _orthoSize, bool _instant)
   {
     // An unchanged target returns early, so calling this every frame does not reclamp the
-    // position.
-    if(_orthoSize == m_fOrthoSizeTargetValue)
+    // position. An instant call always applies, as the limits may have changed since.
+    if(_orthoSize == m_fOrthoSizeTargetValue && !_instant)
     {
       return m_fOrthoSizeTargetValue;
     }
@@ -449,9 +449,9 @@ public class CCamera2D : MonoBehaviour
                                            m_fOrthoSizeMin, 
                                            m_fOrthoSizeMax);
                                 
-    // Limits come from the camera's current size, not from the new target, so they follow the size
-    // as it eases.
-    CalcCameraPositionLimits(); 
+    // Limits come from the larger of the camera's current size and the new target, so the position
+    // also fits once a growing size has eased to its target.
+    CalcCameraPositionLimits(Mathf.Max(m_instanceUnityCamera.orthographicSize, m_fOrthoSizeTargetValue), out m_vPositionLeftBottom, out m_vPositionRightTop);
     ClampTargetCameraPosition();
     if(_instant) SetSaveOrthoSize(m_fOrthoSizeTargetValue);
     return m_fOrthoSizeTargetValue;

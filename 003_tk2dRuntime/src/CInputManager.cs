@@ -460,7 +460,10 @@ public class CInputManager : CDralaviaManagerBase
         }
         else
         {
+            // The drag ends as on release: its delta and anchor are cleared.
             bActivatedScrolling = false;
+            m_bPreMousePosition = false;
+            m_deltaPosition = Vector2.zero;
 
             return;
         }

@@ -466,8 +466,9 @@ public class CSceneManager : CDralaviaManagerBase
                     Emitter.minEmission *= _qualityValue;
                     Emitter.maxEmission *= _qualityValue;
                 }
-                else
+                else if (System == null)
                 {
+                    // An object that also has a ParticleSystem was flipped above already.
                     if (_group[i].active)
                         _group[i].active = false;
                     else

@@ -148,7 +148,7 @@ public class CStaticDataManager : CGeneralDataManager
 			}
 			else if (gv.type == typeof(float))
 			{
-				gv.valueFloat = float.Parse(gv.valueString);
+				gv.valueFloat = float.Parse(gv.valueString, System.Globalization.CultureInfo.InvariantCulture);
 				// Truncates toward zero, so 2.7 gives 2 and -2.7 gives -2.
 				gv.valueInt = (int)(gv.valueFloat);
 			}

@@ -347,7 +347,7 @@ public class DownloadManager : MonoBehaviour
                     }
                     break;
                 case DownloadState.WaitForCheckFiles:
-                    if (m_Mutex.WaitOne(1))
+                    if ((m_CheckThread == null || !m_CheckThread.IsAlive) && m_Mutex.WaitOne(1))
                     {
                         WriteLog("CRC-Check done");
                         WriteLog("Need to download " + m_Filelist.Count + " files");

@@ -61,6 +61,16 @@ public class CameraInputAndQualityTests
             Vector2 delta = cam.GetCurrentScrollDeltaWorldPosition();
             Near(0f, delta.x, 0.01f);
             Near(90f, delta.y, 0.01f);
+
+            // A second finger ends the drag and the first moves on; once it is alone again: no
+            // delta during the pinch and no jump after it.
+            EngineHost.SetTouches(Finger(0, TouchPhase.Moved, 812f, 200f), Finger(1, TouchPhase.Began, 312f, 0f));
+            EngineHost.SetMousePosition(new Vector3(812f, 384f, 0f));
+            EngineHost.Step();
+            Assert.Equal(Vector2.zero, input.CurrentScrollDeltaPosition);
+            EngineHost.SetTouches(Finger(0, TouchPhase.Stationary, 812f, 0f));
+            EngineHost.Step();
+            Assert.Equal(Vector2.zero, input.CurrentScrollDeltaPosition);
             EngineHost.SetTouches();
             EngineHost.SetMouseButton(0, false);
             Steps(120);

@@ -92,9 +92,8 @@ public class DownloadManagerTests
             {
                 EngineHost.Step();
                 if (DownloadManager.ErrorMessage != "") errorReported = true;
-                // The CRC-check thread must hold its lock before the next frame polls it (a real
-                // frame gives it 16 ms); otherwise the frame reads an empty download list.
-                Thread.Sleep(dm != null && dm.ActState == DownloadManager.DownloadState.WaitForCheckFiles ? 20 : 2);
+                // No wait while the CRC-check thread runs: the next frame polls it at once.
+                if (dm == null || dm.ActState != DownloadManager.DownloadState.WaitForCheckFiles) Thread.Sleep(2);
             }
 
             Assert.True(dm == null, "the manager ends by destroying itself");

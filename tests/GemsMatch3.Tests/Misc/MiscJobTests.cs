@@ -48,6 +48,16 @@ public class MiscJobTests
         EngineHost.Step();
         Near(-300f, cam.transform.position.x, 0.01f);
         Near(-100f, cam.transform.position.y, 0.01f);
+
+        // Zooming out to 250 pulls the camera back inside the arena.
+        cam.SetCameraOrthoSize(250f);
+        Steps(2);
+        Near(-500 + 250 * 4f / 3f, cam.transform.position.x, 0.01f);
+        Near(0f, cam.transform.position.y, 0.01f);
+
+        // A smaller arena with the same size asked for: 600x300 fits at most 150.
+        cam.Activate(new Vector2(-300, -150), new Vector2(300, 150), CameraType.Vertical, 250f);
+        Assert.Equal(150f, Camera.main.orthographicSize);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -36,6 +37,9 @@ public class RuntimeJobTests
         TextWriter oldOut = Console.Out, oldError = Console.Error;
         Console.SetOut(log);
         Console.SetError(log);
+        // A device whose locale writes a comma for the decimal point reads the same file.
+        CultureInfo oldCulture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             CStaticDataManager.Init(new List<string> { path });
@@ -54,6 +58,7 @@ public class RuntimeJobTests
         {
             Console.SetOut(oldOut);
             Console.SetError(oldError);
+            CultureInfo.CurrentCulture = oldCulture;
             CGeneralDataManager.Remove();
             File.Delete(path);
         }
@@ -80,10 +85,15 @@ public class RuntimeJobTests
         source.volume = 0.8f;
         sound.AddComponent<CCategorizedAudio>().m_AudioCategory = AudioCategory.SoundEffects;
         EngineHost.RegisterResource("Sounds/Beep", sound);
+        new GameObject("AudioListenerGameObject").AddComponent<AudioListener>();
 
         CAudioManager audio = CDralaviaMasterManager.Instance.AddManager<CAudioManager>("AudioManager");
         try
         {
+            // The scene's global listener stays the only one, so switching it off silences the game.
+            audio.DeactivateGlobalAudioListener();
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType(typeof(AudioListener)), l => ((Behaviour)l).enabled);
+
             Assert.True(audio.Play("Beep"));
             Assert.True(audio.IsPlaying("Beep"));
             AudioSource playing = audio.GetCategorizedAudio("Beep").AudioSource;
