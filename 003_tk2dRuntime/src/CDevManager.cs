@@ -199,7 +199,7 @@ public class CDevManager : CDralaviaManagerBase
             for (int i = 0; i < 60; ++i) {
                 total += m_FrameTimes[i];
             }
-            if (fpsCount < 60 && aTimeElapsed > 0)
+            if (fpsCount < 60)
                 fpsCount++;
             float fps = fpsCount / total;
             m_TimerIdx++;
