@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the audio framework's jobs through CAudioManager's public calls, on sound prefabs set up
+// The audio framework's jobs through CAudioManager's public calls, on sound prefabs set up
 // as the game has them (Resources "Sounds/<name>", Sounds/AudioPrefab with the settings). The clock
 // runs at 64 frames per second, so that 1/64 s steps add up exactly.
 public class AudioJobTests : IDisposable

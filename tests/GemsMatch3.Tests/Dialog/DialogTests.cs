@@ -11,7 +11,7 @@ using static Game.Tests.Start.Play;
 
 namespace Game.Tests.Dialog
 {
-    /// <summary>The options dialog and settings.ini (issue 6), from the host's start.</summary>
+    /// <summary>The options dialog and settings.ini from the host's start.</summary>
     public class DialogTests : IDisposable
     {
         static CM3OptionForm Options

@@ -4,7 +4,7 @@ using System.IO;
 using System.Reflection;
 using Xunit;
 
-// Rules of the game's own classes that run without the scene (issue 4).
+// Rules of the game's own classes that run without the scene.
 public class GameRuleTests
 {
     class Item { public int Id; }

@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the framework's logic stack, GUI and overlays, run from their public calls.
+// The framework's logic stack, GUI and overlays, run from their public calls.
 public class GuiJobTests : IDisposable
 {
     static readonly List<string> Log = new List<string>();

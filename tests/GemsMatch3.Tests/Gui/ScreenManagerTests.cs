@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8: a screen with no GUI logic joins CScreenManager, which updates and post-updates it.
+// A screen with no GUI logic joins CScreenManager, which updates and post-updates it.
 public class ScreenManagerTests
 {
     [Fact]

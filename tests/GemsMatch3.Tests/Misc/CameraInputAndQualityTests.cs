@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 9 jobs that need the host's touches and quality levels: the camera rig following the input
+// Jobs that need the host's touches and quality levels: the camera rig following the input
 // manager's pinch zoom and one-finger scroll, and the texture quality pick.
 public class CameraInputAndQualityTests
 {

@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 9 small components of 004_IO: KGFDelegate, KGFGlobals.GetObjectPath, the layout layers of
+// Small components of IO: KGFDelegate, KGFGlobals.GetObjectPath, the layout layers of
 // CGlobalsBase and KGFDocumentation.
 public class KgfAndGlobalsTests
 {

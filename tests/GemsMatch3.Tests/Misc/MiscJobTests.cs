@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Issue 9 jobs of 003_tk2dRuntime through their public calls: camera rigs, scene-effect quality,
+// Jobs of tk2dRuntime through their public calls: camera rigs, scene-effect quality,
 // effects, the event dispatcher and small components.
 public class MiscJobTests
 {

@@ -5,7 +5,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs of 003_tk2dRuntime through the framework's own entry points: static data, the audio
+// Jobs of tk2dRuntime through the framework's own entry points: static data, the audio
 // manager, the input manager.
 public class RuntimeJobTests
 {

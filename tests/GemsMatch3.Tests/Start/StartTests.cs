@@ -7,7 +7,7 @@ using static Game.Tests.Start.Play;
 
 namespace Game.Tests.Start
 {
-    /// <summary>The game jobs of issue 5, each run from the host's start (level 0, then level 1).</summary>
+    /// <summary>The game jobs, each run from the host's start (level 0, then level 1).</summary>
     public class StartTests
     {
         const string Menu = "ScenePrefab/Menu/";
