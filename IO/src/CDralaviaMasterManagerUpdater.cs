@@ -7,7 +7,7 @@ public class CDralaviaMasterManagerUpdater : MonoBehaviour
         // Keeps the updater alive across scene loads, so managers keep getting per-frame calls
         // after a level change.
         DontDestroyOnLoad( this );
-        Screen.sleepTimeout = 300;
+        Screen.sleepTimeout = CGlobalsBase.SCREEN_DARKEN_TIMEOUT;
     }
 
     private void Update()
@@ -24,9 +24,9 @@ public class CDralaviaMasterManagerUpdater : MonoBehaviour
     {
 		// Warns if something other than this class changed the sleep timeout while the updater was
 		// disabled.
-		if( Screen.sleepTimeout != 300 )
-        	CDralaviaDebug.LogWarning("SleepTimout was resettet, that should never happen! (From " + Screen.sleepTimeout + " to " + 300 + ")");
-		Screen.sleepTimeout = 300;
+		if( Screen.sleepTimeout != CGlobalsBase.SCREEN_DARKEN_TIMEOUT )
+        	CDralaviaDebug.LogWarning("SleepTimout was resettet, that should never happen! (From " + Screen.sleepTimeout + " to " + CGlobalsBase.SCREEN_DARKEN_TIMEOUT + ")");
+		Screen.sleepTimeout = CGlobalsBase.SCREEN_DARKEN_TIMEOUT;
     }
 
     private void OnDisable()
