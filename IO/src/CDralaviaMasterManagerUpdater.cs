@@ -44,7 +44,7 @@ public class CDralaviaMasterManagerUpdater : MonoBehaviour
     public void LowMemoryWarning(string _AppleSuxxBigTime)
     {
         CDralaviaDebug.LogWarning("LowMemoryWarning received!");
-        AsyncOperation async = Resources.UnloadUnusedAssets();
+        Resources.UnloadUnusedAssets();
         CDralaviaDebug.LogWarning("Called Resources.UnloadUnusedAssets()");
     }
 }
