@@ -14,12 +14,12 @@ namespace Dralavia.IO
         /// <summary>
         ///     コンストラクタ
         /// </summary>
-        /// <param name="_MS">メモリストリーム</param>
-        public BinaryReader(MemoryStream _MS)
+        /// <param name="_Stream">メモリストリーム</param>
+        public BinaryReader(MemoryStream _Stream)
         {
             // The stream is stored by reference, so its position is shared with any other code
             // that uses the same stream.
-            m_BaseStream = _MS;
+            m_BaseStream = _Stream;
         }
 
         /// <summary>
