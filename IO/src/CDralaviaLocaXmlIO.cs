@@ -280,12 +280,11 @@ public class CDralaviaLocaXmlIO : CSingleton<CDralaviaLocaXmlIO>, IDralaviaLocaI
 
         node.AppendChild(inode);
         node.AppendChild(cnode);
-        foreach (string _Language in Languages)
+        foreach (string language in Languages)
         {
-            string language = _Language;
             XmlNode singleNode = _Document.CreateElement(language);
-            // The loop variable hides the field, so the current language is read through this.
-            // Only that language gets the text. The rest stay empty, which Get shows as a marker.
+            // Only the current language gets the text. The rest stay empty, which Get shows as a
+            // marker.
             if (this._Language == language)
                 singleNode.InnerText = localizedText;
             else
@@ -300,9 +299,8 @@ public class CDralaviaLocaXmlIO : CSingleton<CDralaviaLocaXmlIO>, IDralaviaLocaI
 
 
         Dictionary<string, string> dict = new Dictionary<string, string>();
-        foreach (string _Language in _Languages)
+        foreach (string language in _Languages)
         {
-            string language = _Language;
             if (language == this._Language)
             {
                 dict.Add(language, localizedText);
