@@ -291,7 +291,7 @@ public class CDataStorage
             return;
         }
 
-        CDataBlock CurrentBlock = GetStartBlockForHeader(DataHeader);
+        CDataBlock DataBlock = GetStartBlockForHeader(DataHeader);
 
         // A new size or version makes the header dirty even when no block content changes, since
         // only a dirty header is saved.
@@ -299,19 +299,17 @@ public class CDataStorage
         DataHeader.DataSize = _Data.Length;        
         DataHeader.m_Version = _Version;
 
-        CDataBlock DataBlock = CurrentBlock;
         // The first block is always written, so even empty data uses one block.
         int offset = DataBlock.CopyFromArray(_Data, 0, m_BlockDataSize);
         if (DataBlock.IsDirty) DataHeader.IsDirty = true;
 
         while (offset < DataHeader.DataSize)
         {
-            CDataBlock NextDataBlock = DataBlock;
             // Reuses the existing chain and only takes a free block once the chain runs out. Extra
             // blocks beyond the new size stay linked and are not freed. The check above left enough
             // free blocks.
-            int NextBlockIdx = NextDataBlock.m_NextBlockIdx < 0 ? GetEmptyBlockIdx() : NextDataBlock.m_NextBlockIdx;
-            NextDataBlock.m_NextBlockIdx = NextBlockIdx;
+            int NextBlockIdx = DataBlock.m_NextBlockIdx < 0 ? GetEmptyBlockIdx() : DataBlock.m_NextBlockIdx;
+            DataBlock.m_NextBlockIdx = NextBlockIdx;
             DataBlock = m_Blocks[NextBlockIdx];
             offset = DataBlock.CopyFromArray(_Data, offset, m_BlockDataSize);
             if (DataBlock.IsDirty) DataHeader.IsDirty = true;
@@ -347,16 +345,13 @@ public class CDataStorage
         // A version mismatch returns null without touching the stored data.
         if(DataHeader.m_Version != _Version)
         {
-            _Data = null;
-            return _Data;
+            return null;
         }
 
         // A slot never written holds no data, and reading it takes no block.
         if (DataHeader.m_StartBlockIdx < 0) return _Data != null ? _Data : new byte[0];
 
-        CDataBlock CurrentBlock = GetStartBlockForHeader(DataHeader);
-
-        CDataBlock DataBlock = CurrentBlock;
+        CDataBlock DataBlock = GetStartBlockForHeader(DataHeader);
 
         // A caller array that is larger than the data is kept; only the blocks' used bytes are
         // copied into it.
@@ -366,8 +361,7 @@ public class CDataStorage
 
         while (offset < DataHeader.DataSize)
         {
-            CDataBlock NextDataBlock = DataBlock;
-            int NextBlockIdx = NextDataBlock.m_NextBlockIdx;
+            int NextBlockIdx = DataBlock.m_NextBlockIdx;
             if (NextBlockIdx < 0 || NextBlockIdx >= m_Blocks.Length)
             {
                 LogError("Error no such block idx!: " + NextBlockIdx);
@@ -530,9 +524,8 @@ public class CDataStorage
         }
 
         //and check the rest to be empty
-        foreach (int blockidx in notFreeblockDict.Keys)
+        foreach (int idx in notFreeblockDict.Keys)
         {
-            int idx = blockidx;
             CDralaviaDebug.LogError("BlockIdx : " + idx + " seems not to be references by any header or other block");
                         
         }
