@@ -356,7 +356,7 @@ public class CAudioManager : CDralaviaManagerBase {
         CCategorizedAudio ca;
         m_CategorizedAudios.TryGetValue(_Name, out ca);
         if (ca != null)
-            return (ca as CCategorizedAudio).gameObject;
+            return ca.gameObject;
         return null;
     }
 
@@ -568,8 +568,7 @@ public class CAudioManager : CDralaviaManagerBase {
     }
 
     public bool GetCategoryMute(AudioCategory audioCategory) {
-        bool mute = m_CategoryMutes[(int)audioCategory];
-        return mute;
+        return m_CategoryMutes[(int)audioCategory];
     }
 
     public void SetCategoryMute(AudioCategory _AudioCategory, bool _Mute) {
@@ -620,8 +619,7 @@ public class CAudioManager : CDralaviaManagerBase {
     public CCategorizedAudio GetCategorizedAudio(string _Name) {
         GameObject go = GetGameObject(_Name);
         if (go != null) {
-            CCategorizedAudio categorizedAudio = go.GetComponent<CCategorizedAudio>();
-            return categorizedAudio;
+            return go.GetComponent<CCategorizedAudio>();
         }
         return null;
     }
@@ -720,8 +718,7 @@ public class CAudioManager : CDralaviaManagerBase {
         // A ducking trigger is finished once its AudioSource is gone or no longer playing.
         // Finished entries are gathered first and removed afterwards, because removing from a List
         // inside its own foreach throws.
-        foreach (CCategorizedAudio ducking in m_DuckingPrimaryAudios) {
-            CCategorizedAudio ca = ducking as CCategorizedAudio;
+        foreach (CCategorizedAudio ca in m_DuckingPrimaryAudios) {
             //if the audio is not playing anymore, remove it from the list of primary ducking creators
             if (ca.AudioSource == null || !ca.AudioSource.isPlaying) {
                 toRemove.Add(ca);
@@ -734,8 +731,7 @@ public class CAudioManager : CDralaviaManagerBase {
 
         // The fade-in start is stamped only in the frame the last trigger is removed, so the
         // multiplier climbs back from that moment.
-        foreach (CCategorizedAudio r in toRemove) {
-            CCategorizedAudio ca = r as CCategorizedAudio;
+        foreach (CCategorizedAudio ca in toRemove) {
             m_DuckingPrimaryAudios.Remove(ca);
         }
         //if there was one or more sounds removed, ducking fade out has ended, again.
@@ -757,8 +753,7 @@ public class CAudioManager : CDralaviaManagerBase {
                     // Every audio refreshes its volume regardless of category. The multiplier
                     // itself only applies to categories listed in m_DuckingCategories, see
                     // GetCategoryVolume.
-                    CCategorizedAudio ca = audio as CCategorizedAudio;
-                    ca.UpdateVolume();
+                    audio.UpdateVolume();
                 }
             }
         }
@@ -772,8 +767,7 @@ public class CAudioManager : CDralaviaManagerBase {
 
                 //and update volume of all categorized audios
                 foreach (var audio in m_CategorizedAudios.Values) {
-                    CCategorizedAudio ca = audio as CCategorizedAudio;
-                    ca.UpdateVolume();
+                    audio.UpdateVolume();
                 }
             }
         }
