@@ -49,12 +49,12 @@ public class CAudioManager : CDralaviaManagerBase {
     private AudioCategory[] m_DuckingCategories = new AudioCategory[1];
     
     /// <summary>
-    /// the time of the last ducking fade-in start; used to calculate actual volume multiplier of ducking affected sounds
+    /// the time of the last ducking fade-out start; used to calculate actual volume multiplier of ducking affected sounds
     /// </summary>
     private float m_DuckingFadeOutStartTime = float.MinValue;
 
     /// <summary>
-    /// the time of the last ducking fade-out start; used to calculate actual volume multiplier of ducking affected sounds
+    /// the time of the last ducking fade-in start; used to calculate actual volume multiplier of ducking affected sounds
     /// </summary>
     private float m_DuckingFadeInStartTime = float.MinValue;
 
@@ -122,14 +122,14 @@ public class CAudioManager : CDralaviaManagerBase {
 
         // Load all audio prefabs, which are "templates" for all currently used audio objects.
         // We do not instantiate them, which would make this a certain drag on the heap space.
-        GameObject s_AudioPrefab = (GameObject)Resources.Load("Sounds/AudioPrefab");
+        GameObject audioPrefab = (GameObject)Resources.Load("Sounds/AudioPrefab");
         // If neither resource path yields a prefab, the GetComponent call below throws, so one of
         // them must exist.
-        if (s_AudioPrefab == null)
+        if (audioPrefab == null)
             // Fallback to the old resource path
-            s_AudioPrefab = (GameObject)Resources.Load("Audio/AudioPrefab");
+            audioPrefab = (GameObject)Resources.Load("Audio/AudioPrefab");
 
-        m_Settings = s_AudioPrefab.GetComponent<CAudioManagerSettings>();
+        m_Settings = audioPrefab.GetComponent<CAudioManagerSettings>();
         m_AudioPrefabsContainer = new GameObject("AudioPrefabsContainer");
         // Every audio instance created later is parented under this container.
         m_AudioPrefabsContainer.AddComponent<CDontDestroyOnLoad>();
@@ -144,26 +144,26 @@ public class CAudioManager : CDralaviaManagerBase {
     /// Layout: the category count as int, then volume (float) and mute (bool) per category in enum
     /// order. DeSerialize reads exactly this order.
     /// </summary>
-    public void Serialize(MemoryStream _ms)
+    public void Serialize(MemoryStream _stream)
     {
-        _ms.WriteToStream(m_NumberOfAudioTypes);
+        _stream.WriteToStream(m_NumberOfAudioTypes);
         for (int i = 0; i < m_NumberOfAudioTypes; ++i)
         {
-            _ms.WriteToStream(m_CategoryVolumes[i]);
-            _ms.WriteToStream(m_CategoryMutes[i]);
+            _stream.WriteToStream(m_CategoryVolumes[i]);
+            _stream.WriteToStream(m_CategoryMutes[i]);
         }
     }
 
-    public void DeSerialize(MemoryStream _ms)
+    public void DeSerialize(MemoryStream _stream)
     {
         // The stored count must not exceed the current number of categories, because each index is
         // used on the per-category arrays. Values pass through the setters, so volumes are clamped
         // again and loaded audios update at once.
-        int num = _ms.ReadFromStreamInt();
-        for (int i = 0; i < num; ++i)
+        int count = _stream.ReadFromStreamInt();
+        for (int i = 0; i < count; ++i)
         {
-            SetCategoryVolume((AudioCategory)i, _ms.ReadFromStreamFloat());
-            SetCategoryMute((AudioCategory)i, _ms.ReadFromStreamBool());
+            SetCategoryVolume((AudioCategory)i, _stream.ReadFromStreamFloat());
+            SetCategoryMute((AudioCategory)i, _stream.ReadFromStreamBool());
         }
     }
 
@@ -365,9 +365,9 @@ public class CAudioManager : CDralaviaManagerBase {
     /// made from the cached template and registered under the same name.
     /// </summary>
     private GameObject SearchExistingPrefabs(string _Name) {
-        GameObject gameObject = null;
-        if (m_AudioPrefabs.TryGetValue(_Name, out gameObject)) {
-            GameObject audio = (GameObject)GameObject.Instantiate(gameObject);
+        GameObject prefab = null;
+        if (m_AudioPrefabs.TryGetValue(_Name, out prefab)) {
+            GameObject audio = (GameObject)GameObject.Instantiate(prefab);
             audio.name = _Name;
             audio.transform.parent = m_AudioPrefabsContainer.transform;
             audio.GetComponent<CCategorizedAudio>().Init();
