@@ -215,19 +215,19 @@ public class CCategorizedAudio : MonoBehaviour
 
     public void Play()
     {
-        AudioSource a = AudioSource;
-        if (a != null) {
+        AudioSource source = AudioSource;
+        if (source != null) {
             if (m_PlayType == PlayType.Loop)
-                a.loop = true;
+                source.loop = true;
             else
-                a.loop = false;
+                source.loop = false;
 
             // Loop sounds are restarted even while playing. One-shot sounds are not restarted if
             // already playing.
             if ((m_PlayType == PlayType.Loop) || (AudioSource.isPlaying == false)) {
                 UpdateVolume();
                 UpdateMute();
-                a.Play();
+                source.Play();
             }
             m_NotYetPlayed = false;
         }
@@ -236,9 +236,9 @@ public class CCategorizedAudio : MonoBehaviour
     public void Stop()
     {
         m_NotYetPlayed = false;
-        AudioSource a = AudioSource;
-        if (a != null)
-            a.Stop();
+        AudioSource source = AudioSource;
+        if (source != null)
+            source.Stop();
         CheckForDestroy();
     }
 
@@ -293,12 +293,11 @@ public class CCategorizedAudio : MonoBehaviour
 			CDralaviaDebug.LogWarning("Already contained " + typeof(T).Name);
 		}
 
-		T tempFilter = _instance;
+		T newFilter = _instance;
 		if (_instance == null) {
-			tempFilter = new T();
+			newFilter = new T();
 		}
 
-		T newFilter = tempFilter;
 		newFilter.Init(this.gameObject);
 		m_AddedFilters.Add(newFilter);
 		return newFilter;
