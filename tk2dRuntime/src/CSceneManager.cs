@@ -84,7 +84,7 @@ public class CSceneManager : CDralaviaManagerBase
 
                 // Must run before the field is stored, because undoing the earlier scaling needs
                 // the old index.
-                EvaluatePerformaceIndex(value, m_CustomPerformanceIndex);
+                EvaluatePerformanceIndex(value, m_CustomPerformanceIndex);
 
                 m_CustomPerformanceIndex = value;
 
@@ -162,15 +162,15 @@ public class CSceneManager : CDralaviaManagerBase
     }
 
     /// <summary>
-    /// Evaluates the performace index.
+    /// Evaluates the performance index.
     /// </summary>
     /// <param name="_newPerformanceIdx">Index of the _new performance.</param>
-    /// <param name="_oldPerforamceIdx">Index of the _old perforamce.</param>
-    private void EvaluatePerformaceIndex(float _newPerformanceIdx, float _oldPerforamceIdx)
+    /// <param name="_oldPerformanceIdx">Index of the _old performance.</param>
+    private void EvaluatePerformanceIndex(float _newPerformanceIdx, float _oldPerformanceIdx)
     {
-        if (_newPerformanceIdx != _oldPerforamceIdx)
+        if (_newPerformanceIdx != _oldPerformanceIdx)
         {
-            ChangeSceneEffectQuality(_oldPerforamceIdx, _newPerformanceIdx);
+            ChangeSceneEffectQuality(_oldPerformanceIdx, _newPerformanceIdx);
         }
     }
 
