@@ -185,12 +185,12 @@ public class CSceneManager : CDralaviaManagerBase
         // check.
         if (CheckLowScreenResolution() == true)
         {
-            SetUnityQualityLevel("MobileFast");
+            SetUnityQualityLevel(CGameGlobals.QualityLevelMobileFast);
             TextureQualityTxt = "Quarter Res";
         }
         else if (CheckMiddleScreenResolution() == true)
         {
-            SetUnityQualityLevel("MobileSimple");
+            SetUnityQualityLevel(CGameGlobals.QualityLevelMobileSimple);
             TextureQualityTxt = "Half Res";
         }
 
@@ -223,7 +223,7 @@ public class CSceneManager : CDralaviaManagerBase
 
     private bool CheckMiddleScreenResolution()
     {
-        if (CheckScreenResolution(1400.0f, 1100.0f) == true)
+        if (CheckScreenResolution(CGameGlobals.ResolutionMiddleScreenX, CGameGlobals.ResolutionMiddleScreenY) == true)
         {
             return true;
         }
@@ -233,7 +233,7 @@ public class CSceneManager : CDralaviaManagerBase
 
     private bool CheckLowScreenResolution()
     {
-        if (CheckScreenResolution(480.0f, 320.0f) == true)
+        if (CheckScreenResolution(CGameGlobals.ResolutionLowScreenX, CGameGlobals.ResolutionLowScreenY) == true)
         {
             return true;
         }
@@ -268,7 +268,7 @@ public class CSceneManager : CDralaviaManagerBase
 
             // The check runs once. After five seconds the average is frames divided by time, so
             // 150 frames in 5.0 s gives 30 fps. StartFpsCheck starts it again.
-            if (m_FpsTimer >= 5.0f)
+            if (m_FpsTimer >= CGameGlobals.FpsTimerDefaultValue)
             {
                 m_bFpsCheckActive = false;
                 m_FpsLastTestValue = m_FpsCount / m_FpsTimer;
@@ -295,7 +295,7 @@ public class CSceneManager : CDralaviaManagerBase
     {
         // 30 fps maps to index 1.0 and 60 fps to 2.0, before the setter clamps the value to
         // PerformanceIndexRef.
-        CalcPerformanceIndex = _calcFps / 30.0f; // device width 60 fps and 30fps
+        CalcPerformanceIndex = _calcFps / CGameGlobals.FpsRefValue; // device width 60 fps and 30fps
     }
 
     /// <summary>
@@ -316,27 +316,27 @@ public class CSceneManager : CDralaviaManagerBase
         {
             case ScenePrioLevel.Low:
                 if (_performanceIndex <= CGameGlobals.PerformanceIndexMin)
-                    result = 0.0f;
+                    result = CGameGlobals.EffectQualityMinValueLowPrioEffects;
                 else if (_performanceIndex > CGameGlobals.PerformanceIndexRef)
-                    result = 1.0f;
+                    result = CGameGlobals.EffectQualityMaxValue;
                 else
                     result = (1.0f) * _performanceIndex + (0.0f);
                 break;
 
             case ScenePrioLevel.Normal:
                 if (_performanceIndex <= CGameGlobals.PerformanceIndexMin)
-                    result = 0.33f;
+                    result = CGameGlobals.EffectQualityMinValueNormalPrioEffects;
                 else if (_performanceIndex > CGameGlobals.PerformanceIndexRef)
-                    result = 1.0f;
+                    result = CGameGlobals.EffectQualityMaxValue;
                 else
                     result = (0.67f) * _performanceIndex + (0.33f);
                 break;
 
             case ScenePrioLevel.High:
                 if (_performanceIndex <= CGameGlobals.PerformanceIndexMin)
-                    result = 0.5f;
+                    result = CGameGlobals.EffectQualityMinValueHighPrioEffects;
                 else if (_performanceIndex > CGameGlobals.PerformanceIndexRef)
-                    result = 1.0f;
+                    result = CGameGlobals.EffectQualityMaxValue;
                 else
                     result = (0.5f) * _performanceIndex + (0.5f);
                 break;
