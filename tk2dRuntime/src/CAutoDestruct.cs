@@ -17,7 +17,7 @@ public class CAutoDestruct : MonoBehaviour {
         {
             // A LifeTime of exactly 0 is replaced by the total particle lifetime found on this
             // object.
-            LifeTime = CUnityUtils.ParticleGetTotaLifeTime(gameObject);
+            LifeTime = CUnityUtils.ParticleGetTotalLifeTime(gameObject);
         }
         if (spriteAnimations == null) spriteAnimations = GetComponentsInChildren<tk2dAnimatedSprite>();
         if (Animations == null) Animations = GetComponentsInChildren<Animation>();

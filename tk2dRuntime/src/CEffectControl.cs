@@ -69,7 +69,7 @@ public class CEffectControl : MonoBehaviour {
 			go.transform.parent = _object.transform.parent;
 			
 			// get total lifetime
-			float lifeTime = GetTotalifeTime( _object );
+			float lifeTime = GetTotalLifeTime( _object );
 			// Effects with no particle systems get no auto-destruct and persist.
 			if( lifeTime > 0 )
 			{
@@ -144,7 +144,7 @@ public class CEffectControl : MonoBehaviour {
 	/// Get life time of effect
 	/// <param name="_object">GameObject that want to get life</param>	
 	/// <returns>life time of effect</returns>
-	protected virtual float GetTotalifeTime( GameObject _object )
+	protected virtual float GetTotalLifeTime( GameObject _object )
 	{
 		// Properties
 		float ParticleLifeTime = 0.0f;

@@ -41,7 +41,7 @@ public static class CUnityUtils
     /// The longest duration plus start lifetime over the particle systems on the object and its
     /// children; 0 without any.
     /// </summary>
-    public static float ParticleGetTotaLifeTime(GameObject _Object)
+    public static float ParticleGetTotalLifeTime(GameObject _Object)
     {
         float LifeTime = 0.0f;
         ParticleSystem[] Particles = _Object.GetComponentsInChildren<ParticleSystem>();
