@@ -17,10 +17,9 @@ public class CSpriteColorUpdate : MonoBehaviour
 
 	void Update()
 	{
-	MonoBehaviour mono = (MonoBehaviour)this;
         if (m_Sprite==null)
 		{
-            m_Sprite = mono.gameObject.GetComponent<tk2dSprite>();
+            m_Sprite = gameObject.GetComponent<tk2dSprite>();
             // The scale is taken from the sprite so the first frame does not rebuild vertices
             // needlessly.
             if (m_Sprite != null)
