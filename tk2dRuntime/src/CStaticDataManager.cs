@@ -144,7 +144,7 @@ public class CStaticDataManager : CGeneralDataManager
 			if (gv.type == typeof(int))
 			{
 				gv.valueInt = int.Parse(gv.valueString);
-				gv.valueFloat = (float)(gv.valueInt);
+				gv.valueFloat = gv.valueInt;
 			}
 			else if (gv.type == typeof(float))
 			{
