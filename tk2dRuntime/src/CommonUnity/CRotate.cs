@@ -9,8 +9,8 @@ namespace CommonUnity
 
 	    protected void Update()
 	    {
-	        float yRotationAngle = Time.deltaTime;
-	        transform.Rotate(AnglePerSec.x * yRotationAngle, AnglePerSec.y * yRotationAngle, AnglePerSec.z * yRotationAngle);
+	        float deltaTime = Time.deltaTime;
+	        transform.Rotate(AnglePerSec.x * deltaTime, AnglePerSec.y * deltaTime, AnglePerSec.z * deltaTime);
 	    }
 	}
 }
