@@ -432,7 +432,7 @@ public class DownloadManager : MonoBehaviour
                         m_Lastpercent = -1;
                         m_CountDownloaded++;
                         setDontBackupFileIntern(m_Datapath + m_Filelist[0]);
-                        removeLastFromList();
+                        removeFirstFromList();
                     }
                     break;
                 case DownloadState.DownloadedAll:
@@ -508,7 +508,7 @@ public class DownloadManager : MonoBehaviour
         m_Sizelist.Add(size);
     }
 
-    private void removeLastFromList()
+    private void removeFirstFromList()
     {
         m_Mutex.WaitOne();
         m_Filelist.RemoveAt(0);
@@ -721,7 +721,7 @@ public class DownloadManager : MonoBehaviour
     public void Unpack(object param)
     {
         bool ErrorOccured = false;
-        DateTime t = DateTime.Now;
+        DateTime startTime = DateTime.Now;
         
         m_UnpackProgress.Current = 0;
         m_UnpackProgress.Num = (int)m_Sizelist[0];
@@ -764,9 +764,9 @@ public class DownloadManager : MonoBehaviour
 
 
         //to see the text for a while, even if unpacking was too fast
-        int millisleft = (int)((DateTime.Now - t).TotalMilliseconds);
-        if (!ErrorOccured && millisleft < 2000) System.Threading.Thread.Sleep(2000 - millisleft);
-        WriteLog("Unpacking Thread lasts " + millisleft+"ms ("+ (int)((DateTime.Now - t).TotalMilliseconds) + "ms)");
+        int millisPassed = (int)((DateTime.Now - startTime).TotalMilliseconds);
+        if (!ErrorOccured && millisPassed < 2000) System.Threading.Thread.Sleep(2000 - millisPassed);
+        WriteLog("Unpacking Thread lasts " + millisPassed+"ms ("+ (int)((DateTime.Now - startTime).TotalMilliseconds) + "ms)");
     }
 
 
