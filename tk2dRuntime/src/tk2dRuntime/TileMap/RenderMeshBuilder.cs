@@ -37,7 +37,7 @@ namespace tk2dRuntime.TileMap {
             
             // Taken before useColor can be cleared below, so an empty colour chunk still gets the
             // channel's clear colour.
-            Color32 clearColor = (Color32)((useColor && tileMap.ColorChannel != null)?tileMap.ColorChannel.clearColor:Color.white);
+            Color32 clearColor = (useColor && tileMap.ColorChannel != null)?tileMap.ColorChannel.clearColor:Color.white;
             if (colorChunk == null || colorChunk.colors.Length == 0) useColor = false;
 
             int baseX_loop, baseY_loop, baseX_end, baseY_end, baseX_step, baseY_step;
@@ -45,8 +45,8 @@ namespace tk2dRuntime.TileMap {
                                      out baseX_loop, out baseY_loop, out baseX_step, out baseY_step, out baseX_end, out baseY_end);
 
             var cornerOffset = 0.0f;
-            var cornerOffetY = 0.0f;
-            tileMap.data.GetTileOffset(out cornerOffset, out cornerOffetY);
+            var cornerOffsetY = 0.0f;
+            tileMap.data.GetTileOffset(out cornerOffset, out cornerOffsetY);
             
             List<int>[] subMeshIndicesArr = new List<int>[tileMap.spriteCollection.materials.Length];
             for (int subMeshIndex = 0; subMeshIndex < subMeshIndicesArr.Length; ++subMeshIndex)
@@ -97,10 +97,10 @@ namespace tk2dRuntime.TileMap {
                         for (int j = 0; j < def.positions.Length; ++j) {
                             
                             if (useColor) {
-                                Color colorTL = (Color)colorChunk.colors[y * offsetxend + x];
-                                Color colorTR = (Color)colorChunk.colors[y * offsetxend + x + 1];
-                                Color colorBL = (Color)colorChunk.colors[(y + 1) * offsetxend + x];
-                                Color colorBR = (Color)colorChunk.colors[(y + 1) * offsetxend + (x + 1)];
+                                Color colorTL = colorChunk.colors[y * offsetxend + x];
+                                Color colorTR = colorChunk.colors[y * offsetxend + x + 1];
+                                Color colorBL = colorChunk.colors[(y + 1) * offsetxend + x];
+                                Color colorBR = colorChunk.colors[(y + 1) * offsetxend + (x + 1)];
                                 
                                 // Shifts the vertex by half a tile so it measures 0..tileSize from
                                 // the tile corner. A vertex at the tile centre gives 0.5, 0.5, the
@@ -116,7 +116,7 @@ namespace tk2dRuntime.TileMap {
                                 
                                 c.Add(bilinear);
                             } else {
-                                c.Add((Color)clearColor);
+                                c.Add(clearColor);
                             }
 
                             Vector3 pos2 =  def.positions[j];
