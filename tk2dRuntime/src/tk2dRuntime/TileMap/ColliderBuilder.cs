@@ -150,18 +150,18 @@ namespace tk2dRuntime.TileMap
                             // (0.5,0.5,0) and half size (0.5,0.5,0.5) give (0,0,-0.5) and
                             // (1,1,0.5).
                             Vector3 pCenter = sprite.colliderVertices[0] + basePos;
-                            Vector3 pMin = sprite.colliderVertices[1];
-                            Vector3 pMax = pCenter - pMin;
-                            Vector3 pMin2 = pCenter + pMin;
+                            Vector3 pHalfSize = sprite.colliderVertices[1];
+                            Vector3 pMin = pCenter - pHalfSize;
+                            Vector3 pMax = pCenter + pHalfSize;
                             
+                            _vertices.Add(new Vector3(pMin.x, pMin.y, pMin.z));
+                            _vertices.Add(new Vector3(pMin.x, pMin.y, pMax.z));
+                            _vertices.Add(new Vector3(pMax.x, pMin.y, pMin.z));
+                            _vertices.Add(new Vector3(pMax.x, pMin.y, pMax.z));
+                            _vertices.Add(new Vector3(pMin.x, pMax.y, pMin.z));
+                            _vertices.Add(new Vector3(pMin.x, pMax.y, pMax.z));
+                            _vertices.Add(new Vector3(pMax.x, pMax.y, pMin.z));
                             _vertices.Add(new Vector3(pMax.x, pMax.y, pMax.z));
-                            _vertices.Add(new Vector3(pMax.x, pMax.y, pMin2.z));
-                            _vertices.Add(new Vector3(pMin2.x, pMax.y, pMax.z));
-                            _vertices.Add(new Vector3(pMin2.x, pMax.y, pMin2.z));
-                            _vertices.Add(new Vector3(pMax.x, pMin2.y, pMax.z));
-                            _vertices.Add(new Vector3(pMax.x, pMin2.y, pMin2.z));
-                            _vertices.Add(new Vector3(pMin2.x, pMin2.y, pMax.z));
-                            _vertices.Add(new Vector3(pMin2.x, pMin2.y, pMin2.z));
                             
                             // Eight triangles cover the two faces perpendicular to Y and the two
                             // perpendicular to X; no triangles are made for the Z faces.
