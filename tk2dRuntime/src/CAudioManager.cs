@@ -778,36 +778,36 @@ public class CAudioManager : CDralaviaManagerBase {
     }
 
     public T AddFilter<T>(string _name, T _instance) where T : CAudioFilter, new() {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null) {
-            return env.AddFilter<T>(_instance);
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null) {
+            return audio.AddFilter<T>(_instance);
         }
         return null;
     }
 
     public T GetFilter<T>(string _name) where T : CAudioFilter, new() {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null) {
-            return env.GetFilter<T>();
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null) {
+            return audio.GetFilter<T>();
         }
         return null;
     }
 
     public void RemoveFilter<T>(string _name) where T : CAudioFilter, new() {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null)
-            env.RemoveFilter<T>();
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null)
+            audio.RemoveFilter<T>();
     }
 
     public void SetFilterEnabled<T>(string _name, bool _enabled) where T : CAudioFilter, new() {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null)
-            env.SetFilterEnabled<T>(_enabled);
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null)
+            audio.SetFilterEnabled<T>(_enabled);
     }
 
     public void SetFilterEnabledAll(string _name, bool _enabled) {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null)
-            env.SetFilterEnabledAll(_enabled);
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null)
+            audio.SetFilterEnabledAll(_enabled);
     }
 }
