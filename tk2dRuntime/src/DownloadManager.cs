@@ -669,47 +669,47 @@ public class DownloadManager : MonoBehaviour
         foreach (string line in data)
         {
             m_CheckProgress.Current = counter++; 
-            string[] l = line.Split('~');
+            string[] fields = line.Split('~');
 
-            if (!isInsideDataPath(l[0]))
+            if (!isInsideDataPath(fields[0]))
             {
-                WriteLogError("'" + l[0] + "' is not a file inside the data folder ... skipped");
+                WriteLogError("'" + fields[0] + "' is not a file inside the data folder ... skipped");
                 continue;
             }
 
-            if (!File.Exists(m_Datapath + l[0]))
+            if (!File.Exists(m_Datapath + fields[0]))
             {
-                WriteLog(l[0] + " does not exist ... add to download list");
+                WriteLog(fields[0] + " does not exist ... add to download list");
                 long size = 0;
-                if (l.Length > 1) size = long.Parse(l[1]);
-                addToList(l[0], size);
+                if (fields.Length > 1) size = long.Parse(fields[1]);
+                addToList(fields[0], size);
             }
-            else if (l.Length > 1 && long.Parse(l[1]) > 0 && new FileInfo(m_Datapath + l[0]).Length != long.Parse(l[1]))
+            else if (fields.Length > 1 && long.Parse(fields[1]) > 0 && new FileInfo(m_Datapath + fields[0]).Length != long.Parse(fields[1]))
             {
                 if (!m_HdIsOn)
                 {
-                    WriteLog(l[0] + " has not the correct size. Redownload it");
-                    File.Delete(m_Datapath + l[0]);
-                    addToList(l[0], long.Parse(l[1]));
+                    WriteLog(fields[0] + " has not the correct size. Redownload it");
+                    File.Delete(m_Datapath + fields[0]);
+                    addToList(fields[0], long.Parse(fields[1]));
                 }
                 else
                 {
                     m_SomethingWentWrong = true;
-                    WriteLog(l[0] + " has not the correct size. Ignoring in HDMode");
+                    WriteLog(fields[0] + " has not the correct size. Ignoring in HDMode");
                 }
             }
-            else if (l.Length > 2 && uint.Parse(l[2]) > 0 && !testChecksum(m_Datapath + l[0], uint.Parse(l[2])))
+            else if (fields.Length > 2 && uint.Parse(fields[2]) > 0 && !testChecksum(m_Datapath + fields[0], uint.Parse(fields[2])))
             {
                 if (!m_HdIsOn)
                 {
-                    WriteLog(l[0] + " checksum failed. Redownload it");
-                    File.Delete(m_Datapath + l[0]);
-                    addToList(l[0], long.Parse(l[1]));
+                    WriteLog(fields[0] + " checksum failed. Redownload it");
+                    File.Delete(m_Datapath + fields[0]);
+                    addToList(fields[0], long.Parse(fields[1]));
                 }
                 else
                 {
                     m_SomethingWentWrong = true;
-                    WriteLog(l[0] + " checksum failed. Ignoring in HDMode");
+                    WriteLog(fields[0] + " checksum failed. Ignoring in HDMode");
                 }
             }
         }
