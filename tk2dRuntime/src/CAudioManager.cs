@@ -49,12 +49,12 @@ public class CAudioManager : CDralaviaManagerBase {
     private AudioCategory[] m_DuckingCategories = new AudioCategory[1];
     
     /// <summary>
-    /// the time of the last ducking fade-in start; used to calculate actual volume multiplier of ducking affected sounds
+    /// the time of the last ducking fade-out start; used to calculate actual volume multiplier of ducking affected sounds
     /// </summary>
     private float m_DuckingFadeOutStartTime = float.MinValue;
 
     /// <summary>
-    /// the time of the last ducking fade-out start; used to calculate actual volume multiplier of ducking affected sounds
+    /// the time of the last ducking fade-in start; used to calculate actual volume multiplier of ducking affected sounds
     /// </summary>
     private float m_DuckingFadeInStartTime = float.MinValue;
 
@@ -122,14 +122,14 @@ public class CAudioManager : CDralaviaManagerBase {
 
         // Load all audio prefabs, which are "templates" for all currently used audio objects.
         // We do not instantiate them, which would make this a certain drag on the heap space.
-        GameObject s_AudioPrefab = (GameObject)Resources.Load("Sounds/AudioPrefab");
+        GameObject audioPrefab = (GameObject)Resources.Load("Sounds/AudioPrefab");
         // If neither resource path yields a prefab, the GetComponent call below throws, so one of
         // them must exist.
-        if (s_AudioPrefab == null)
+        if (audioPrefab == null)
             // Fallback to the old resource path
-            s_AudioPrefab = (GameObject)Resources.Load("Audio/AudioPrefab");
+            audioPrefab = (GameObject)Resources.Load("Audio/AudioPrefab");
 
-        m_Settings = s_AudioPrefab.GetComponent<CAudioManagerSettings>();
+        m_Settings = audioPrefab.GetComponent<CAudioManagerSettings>();
         m_AudioPrefabsContainer = new GameObject("AudioPrefabsContainer");
         // Every audio instance created later is parented under this container.
         m_AudioPrefabsContainer.AddComponent<CDontDestroyOnLoad>();
@@ -144,26 +144,26 @@ public class CAudioManager : CDralaviaManagerBase {
     /// Layout: the category count as int, then volume (float) and mute (bool) per category in enum
     /// order. DeSerialize reads exactly this order.
     /// </summary>
-    public void Serialize(MemoryStream _ms)
+    public void Serialize(MemoryStream _stream)
     {
-        _ms.WriteToStream(m_NumberOfAudioTypes);
+        _stream.WriteToStream(m_NumberOfAudioTypes);
         for (int i = 0; i < m_NumberOfAudioTypes; ++i)
         {
-            _ms.WriteToStream(m_CategoryVolumes[i]);
-            _ms.WriteToStream(m_CategoryMutes[i]);
+            _stream.WriteToStream(m_CategoryVolumes[i]);
+            _stream.WriteToStream(m_CategoryMutes[i]);
         }
     }
 
-    public void DeSerialize(MemoryStream _ms)
+    public void DeSerialize(MemoryStream _stream)
     {
         // The stored count must not exceed the current number of categories, because each index is
         // used on the per-category arrays. Values pass through the setters, so volumes are clamped
         // again and loaded audios update at once.
-        int num = _ms.ReadFromStreamInt();
-        for (int i = 0; i < num; ++i)
+        int count = _stream.ReadFromStreamInt();
+        for (int i = 0; i < count; ++i)
         {
-            SetCategoryVolume((AudioCategory)i, _ms.ReadFromStreamFloat());
-            SetCategoryMute((AudioCategory)i, _ms.ReadFromStreamBool());
+            SetCategoryVolume((AudioCategory)i, _stream.ReadFromStreamFloat());
+            SetCategoryMute((AudioCategory)i, _stream.ReadFromStreamBool());
         }
     }
 
@@ -356,7 +356,7 @@ public class CAudioManager : CDralaviaManagerBase {
         CCategorizedAudio ca;
         m_CategorizedAudios.TryGetValue(_Name, out ca);
         if (ca != null)
-            return (ca as CCategorizedAudio).gameObject;
+            return ca.gameObject;
         return null;
     }
 
@@ -365,9 +365,9 @@ public class CAudioManager : CDralaviaManagerBase {
     /// made from the cached template and registered under the same name.
     /// </summary>
     private GameObject SearchExistingPrefabs(string _Name) {
-        GameObject gameObject = null;
-        if (m_AudioPrefabs.TryGetValue(_Name, out gameObject)) {
-            GameObject audio = (GameObject)GameObject.Instantiate(gameObject);
+        GameObject prefab = null;
+        if (m_AudioPrefabs.TryGetValue(_Name, out prefab)) {
+            GameObject audio = (GameObject)GameObject.Instantiate(prefab);
             audio.name = _Name;
             audio.transform.parent = m_AudioPrefabsContainer.transform;
             audio.GetComponent<CCategorizedAudio>().Init();
@@ -568,8 +568,7 @@ public class CAudioManager : CDralaviaManagerBase {
     }
 
     public bool GetCategoryMute(AudioCategory audioCategory) {
-        bool mute = m_CategoryMutes[(int)audioCategory];
-        return mute;
+        return m_CategoryMutes[(int)audioCategory];
     }
 
     public void SetCategoryMute(AudioCategory _AudioCategory, bool _Mute) {
@@ -620,8 +619,7 @@ public class CAudioManager : CDralaviaManagerBase {
     public CCategorizedAudio GetCategorizedAudio(string _Name) {
         GameObject go = GetGameObject(_Name);
         if (go != null) {
-            CCategorizedAudio categorizedAudio = go.GetComponent<CCategorizedAudio>();
-            return categorizedAudio;
+            return go.GetComponent<CCategorizedAudio>();
         }
         return null;
     }
@@ -720,8 +718,7 @@ public class CAudioManager : CDralaviaManagerBase {
         // A ducking trigger is finished once its AudioSource is gone or no longer playing.
         // Finished entries are gathered first and removed afterwards, because removing from a List
         // inside its own foreach throws.
-        foreach (CCategorizedAudio ducking in m_DuckingPrimaryAudios) {
-            CCategorizedAudio ca = ducking as CCategorizedAudio;
+        foreach (CCategorizedAudio ca in m_DuckingPrimaryAudios) {
             //if the audio is not playing anymore, remove it from the list of primary ducking creators
             if (ca.AudioSource == null || !ca.AudioSource.isPlaying) {
                 toRemove.Add(ca);
@@ -734,8 +731,7 @@ public class CAudioManager : CDralaviaManagerBase {
 
         // The fade-in start is stamped only in the frame the last trigger is removed, so the
         // multiplier climbs back from that moment.
-        foreach (CCategorizedAudio r in toRemove) {
-            CCategorizedAudio ca = r as CCategorizedAudio;
+        foreach (CCategorizedAudio ca in toRemove) {
             m_DuckingPrimaryAudios.Remove(ca);
         }
         //if there was one or more sounds removed, ducking fade out has ended, again.
@@ -757,8 +753,7 @@ public class CAudioManager : CDralaviaManagerBase {
                     // Every audio refreshes its volume regardless of category. The multiplier
                     // itself only applies to categories listed in m_DuckingCategories, see
                     // GetCategoryVolume.
-                    CCategorizedAudio ca = audio as CCategorizedAudio;
-                    ca.UpdateVolume();
+                    audio.UpdateVolume();
                 }
             }
         }
@@ -772,8 +767,7 @@ public class CAudioManager : CDralaviaManagerBase {
 
                 //and update volume of all categorized audios
                 foreach (var audio in m_CategorizedAudios.Values) {
-                    CCategorizedAudio ca = audio as CCategorizedAudio;
-                    ca.UpdateVolume();
+                    audio.UpdateVolume();
                 }
             }
         }
@@ -784,36 +778,36 @@ public class CAudioManager : CDralaviaManagerBase {
     }
 
     public T AddFilter<T>(string _name, T _instance) where T : CAudioFilter, new() {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null) {
-            return env.AddFilter<T>(_instance);
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null) {
+            return audio.AddFilter<T>(_instance);
         }
         return null;
     }
 
     public T GetFilter<T>(string _name) where T : CAudioFilter, new() {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null) {
-            return env.GetFilter<T>();
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null) {
+            return audio.GetFilter<T>();
         }
         return null;
     }
 
     public void RemoveFilter<T>(string _name) where T : CAudioFilter, new() {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null)
-            env.RemoveFilter<T>();
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null)
+            audio.RemoveFilter<T>();
     }
 
     public void SetFilterEnabled<T>(string _name, bool _enabled) where T : CAudioFilter, new() {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null)
-            env.SetFilterEnabled<T>(_enabled);
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null)
+            audio.SetFilterEnabled<T>(_enabled);
     }
 
     public void SetFilterEnabledAll(string _name, bool _enabled) {
-        CCategorizedAudio env = GetCategorizedAudio(_name);
-        if (env != null)
-            env.SetFilterEnabledAll(_enabled);
+        CCategorizedAudio audio = GetCategorizedAudio(_name);
+        if (audio != null)
+            audio.SetFilterEnabledAll(_enabled);
     }
 }
