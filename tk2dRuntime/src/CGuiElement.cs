@@ -200,9 +200,9 @@ public class CGuiElement : CGuiCallbackReceiver
       GameObject Go = gameObject;
       while ( null != Go )
       {
-        MonoBehaviour ScriptInstance = Go.GetComponent<CGuiTextComponent>();
-        if ( null != ScriptInstance )
-          return ScriptInstance as CGuiTextComponent;
+        CGuiTextComponent TextComponent = Go.GetComponent<CGuiTextComponent>();
+        if ( null != TextComponent )
+          return TextComponent;
         else if ( null != Go.transform && null != Go.transform.parent )
           Go = Go.transform.parent.gameObject;
         else
@@ -492,8 +492,7 @@ public class CGuiElement : CGuiCallbackReceiver
     CGuiScreen Screen = GetScreen();
     if ( null != Screen )
     {
-      Camera Cam = (Camera)Screen.GetComponent<Camera>();
-      return Cam;
+      return Screen.GetComponent<Camera>();
     }
     return null;
   }
@@ -518,7 +517,7 @@ public class CGuiElement : CGuiCallbackReceiver
   {
     while ( null != _Object )
     {
-      CGuiScreen Screen = (CGuiScreen)_Object.GetComponent<CGuiScreen>();
+      CGuiScreen Screen = _Object.GetComponent<CGuiScreen>();
       if ( null != Screen )
         return Screen;
       else
