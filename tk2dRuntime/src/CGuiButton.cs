@@ -449,7 +449,7 @@ public class CGuiButton : CGuiElement
     return m_bMouseOver;
   }
   /// <summary>
-  /// Indexed by the state's numeric value. Index 3 is also used for any selected button.
+  /// Indexed by the state's numeric value. The pressed scale is also used for any selected button.
   /// </summary>
   public static Vector3[] s_vStateScales = { Vector3.zero, Vector3.one, new Vector3( 1.1f, 1.1f, 1.0f ), new Vector3( 1.15f, 1.15f, 1.0f ), Vector3.one };
   private Vector3 m_vLastScale;
@@ -467,7 +467,7 @@ public class CGuiButton : CGuiElement
       if ( !m_bSelected )
         vScale = StateScales[ (int) m_eState ];
       else
-        vScale = StateScales[ 3 ];
+        vScale = StateScales[ (int) CStateObjects.EState.STATE_PRESSED ];
 
       // Time is clamped before the lerp and then advanced by ten times the frame delta, so a
       // transition takes about 0.1 seconds.
