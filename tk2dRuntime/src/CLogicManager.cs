@@ -53,12 +53,12 @@ public class CLogicManager : CDralaviaManagerBase
 
   public void AddPersistentUpdate( CLogic _Logic )
   {
-    m_PersistantUpdateLogics.Add( _Logic );
+    m_PersistentUpdateLogics.Add( _Logic );
   }
 
   public void RemovePersistentUpdate( CLogic _Logic )
   {
-    m_PersistantUpdateLogics.Remove( _Logic );
+    m_PersistentUpdateLogics.Remove( _Logic );
   }
 
 	#endregion
@@ -75,7 +75,7 @@ public class CLogicManager : CDralaviaManagerBase
       Instance.AddLogicExclusive<CLogicShowError>( new CLogicShowErrorParams( e.ToString(), false ) );
   }
 
-	private List<CLogic> m_PersistantUpdateLogics = new List<CLogic>(4);
+	private List<CLogic> m_PersistentUpdateLogics = new List<CLogic>(4);
   bool m_bRemovingLogic = false;
 
   //==============================锬?
@@ -190,10 +190,8 @@ public class CLogicManager : CDralaviaManagerBase
 			// during this loop blocks only from the next frame.
 			bool logicsAreNotBlocked = m_ExclusiveLogics.Count == 0;
 
-			foreach(CLogic l in copy)
+			foreach(CLogic currentLogic in copy)
 			{
-				CLogic currentLogic = l;
-				
 				if(currentLogic == null) continue;
 				
 				// Start is deferred while a level is loading. m_bStarted is set before OnStart, so
@@ -242,18 +240,15 @@ public class CLogicManager : CDralaviaManagerBase
         }
 
 				// call update to the persistent update logics
-        foreach(CLogic l in m_PersistantUpdateLogics)
+        foreach(CLogic logic in m_PersistentUpdateLogics)
 				{
-					CLogic logic = l;
 					logic.OnUpdate();
 				}
 			}
 
 		    // post update
-			foreach(CLogic ll in copy)
+			foreach(CLogic logic in copy)
 			{
-				CLogic logic = ll;
-				
 				if(logic != null)
 				{
 					if(logic.m_bStarted)
@@ -388,7 +383,7 @@ public class CLogicManager : CDralaviaManagerBase
 		// its command is processed on a later update.
 		CLogic l = new T();
 		
-		// added for singleton pattern...60
+		// hook for logics that follow the singleton pattern
 		l.OnPostConstruct();
 
 		CLogicCommand lCommand = new CLogicCommand();
