@@ -40,7 +40,7 @@ public class CCamera2D : MonoBehaviour
   /// <param name="_camera">the Unity camera to use</param>  
   protected static void InitCamera (out Camera _camera)
   {
-    InitCamera(out _camera, 125.0f, new Vector3(0.0f, 0.0f, m_fPositionDim3_Z));
+    InitCamera(out _camera, CGlobalsBase.OrthoSizeNormal, new Vector3(0.0f, 0.0f, m_fPositionDim3_Z));
   }
 
 
@@ -53,7 +53,7 @@ public class CCamera2D : MonoBehaviour
   {  
     if (Camera.mainCamera == null)
     {
-      CUnityUtils.CreateOrthoMainCamera("CCMainCamera", 125.0f, -5.0f);     
+      CUnityUtils.CreateOrthoMainCamera("CCMainCamera", CGlobalsBase.OrthoSizeNormal, CGlobalsBase.CameraDepthGame);     
     }
     
     _camera = Camera.mainCamera;
@@ -239,7 +239,7 @@ public class CCamera2D : MonoBehaviour
   protected virtual void UpdateAdjustOrthoSize()
   {
     if (m_instanceUnityCamera == null) return;
-    SetSaveOrthoSize(m_fOrthoSizeTargetValue);
+    SetSafeOrthoSize(m_fOrthoSizeTargetValue);
   }
   
   /// <summary>
@@ -258,22 +258,22 @@ public class CCamera2D : MonoBehaviour
   {
     // Vertical type keeps Z at m_fPositionDim3_Z. Horizontal type fixes Y at m_fPositionDim3_Y and
     // stores the 2D y in Z.
-    Vector3 instantPositio3D = new Vector3(_instantPosition.x, _instantPosition.y, m_fPositionDim3_Z);
+    Vector3 instantPosition3D = new Vector3(_instantPosition.x, _instantPosition.y, m_fPositionDim3_Z);
 
     if ( m_CameraType == CameraType.Horizontal)
     {
-      instantPositio3D.y = m_fPositionDim3_Y;
-      instantPositio3D.z = _instantPosition.y;
+      instantPosition3D.y = m_fPositionDim3_Y;
+      instantPosition3D.z = _instantPosition.y;
     }
 
-    transform.localPosition = instantPositio3D;
+    transform.localPosition = instantPosition3D;
   }
   
   /// <summary>
-  /// Sets the save OrthoSize.
+  /// Sets the OrthoSize if it is valid.
   /// </summary>
   /// <param name="_orthoSize">_ortho size.</param>  
-  protected void SetSaveOrthoSize(float _orthoSize)
+  protected void SetSafeOrthoSize(float _orthoSize)
   {
       // Values outside 1..10000, and NaN, are only logged, and the camera keeps its current size.
       // Comparisons with NaN are always false, so IsNaN is the check that catches it.
@@ -453,7 +453,7 @@ public class CCamera2D : MonoBehaviour
     // also fits once a growing size has eased to its target.
     CalcCameraPositionLimits(Mathf.Max(m_instanceUnityCamera.orthographicSize, m_fOrthoSizeTargetValue), out m_vPositionLeftBottom, out m_vPositionRightTop);
     ClampTargetCameraPosition();
-    if(_instant) SetSaveOrthoSize(m_fOrthoSizeTargetValue);
+    if(_instant) SetSafeOrthoSize(m_fOrthoSizeTargetValue);
     return m_fOrthoSizeTargetValue;
   }
   
@@ -582,8 +582,7 @@ public class CCamera2D : MonoBehaviour
   /// </summary>
   protected virtual void Zoom()
   {
-    // The object cast makes this a plain reference check that ignores any overloaded ==.
-    if((object)CInputManager.Instance == null) return;      
+    if(CInputManager.Instance == null) return;      
     if(CInputManager.Instance.ActivatedZoom)   
     {
       // A positive CurrentZoom shrinks the size, which zooms in. Example: zoom 2 at size 125
@@ -598,7 +597,7 @@ public class CCamera2D : MonoBehaviour
   /// </summary>
   protected void Scrolling()
   { 
-    if((object)CInputManager.Instance == null) return;       
+    if(CInputManager.Instance == null) return;       
     if(CInputManager.Instance.ActivatedScrolling)   
     {  
       // The delta is scaled by size/100 so panning speed follows the zoom level. Example: at size

@@ -214,7 +214,7 @@ public class CCamera2DSmooth : CCamera2D
       // this size alone.
       if(m_instanceUnityCamera.orthographicSize != orthoSize) 
       {
-        SetSaveOrthoSize(orthoSize);
+        SetSafeOrthoSize(orthoSize);
         // force target value to new 
         m_fOrthoSizeTargetValue = orthoSize; 
       }
@@ -244,7 +244,7 @@ public class CCamera2DSmooth : CCamera2D
     
     tmpOrthoSize = CUtils.Clamp(tmpOrthoSize, m_fOrthoSizeMin, m_fOrthoSizeMax);
     
-    SetSaveOrthoSize(tmpOrthoSize);
+    SetSafeOrthoSize(tmpOrthoSize);
   }
   
   /// <summary>
