@@ -187,9 +187,9 @@ public class CCamera2DSmooth : CCamera2D
         if(orthoSize > m_fOrthoSizeMaxMinusTolerance)
         {
           float adjustDist = 10.0f * CUtils.DeltaTime * m_fOrthoSizeBorderToleranceSmoothFactor;
-          float tmpOrthoSized = orthoSize - m_fOrthoSizeMaxMinusTolerance;
+          float excessOrthoSize = orthoSize - m_fOrthoSizeMaxMinusTolerance;
           float border = CUtils.GetEaseFactor(CUtils.EaseType.BackInOut, orthoSize, m_fOrthoSizeMaxMinusTolerance, m_fOrthoSizeMax - m_fOrthoSizeMaxMinusTolerance, 0.3f);
-          orthoSize -= (tmpOrthoSized * border * adjustDist);
+          orthoSize -= (excessOrthoSize * border * adjustDist);
         }  
       }
       
@@ -197,8 +197,7 @@ public class CCamera2DSmooth : CCamera2D
       {  
         // Y comes from X along the path and is clamped to the band-reduced Y limits.
         float ValueY = GetFixScrollingVectorFunctionYValue(newPosition.x);
-        float ValueYClamped = CUtils.Clamp(ValueY, MinPosY, MaxPosY);
-        newPosition.y = ValueYClamped; 
+        newPosition.y = CUtils.Clamp(ValueY, MinPosY, MaxPosY); 
       }
       
       // Both the camera and the target are written, so base easing does not pull back toward the
@@ -301,22 +300,22 @@ public class CCamera2DSmooth : CCamera2D
     // Solves the line for X: t = (x - left.x) / dir.x, then Y = left.y + t·dir.y, kept between the
     // endpoint Ys. Example: left (0,0), right (400,100), x = 200 gives Y = 50.
     float t = (_cameraXPos - m_vFixScrollCurrentLeftPosition.x) / m_vFixScrollCurrentDirection.x;
-    float diff = m_vFixScrollCurrentLeftPosition.y + (t * m_vFixScrollCurrentDirection.y);
+    float valueY = m_vFixScrollCurrentLeftPosition.y + (t * m_vFixScrollCurrentDirection.y);
     float max = (m_vFixScrollLeftPosition.y > m_vFixScrollRightPosition.y) ? m_vFixScrollLeftPosition.y : m_vFixScrollRightPosition.y;
     float min = (m_vFixScrollLeftPosition.y < m_vFixScrollRightPosition.y) ? m_vFixScrollLeftPosition.y : m_vFixScrollRightPosition.y;
     
-    if (diff > max)
+    if (valueY > max)
     {
-      diff = max;
+      valueY = max;
     }
-    else if (diff < min) 
+    else if (valueY < min) 
     {
-      diff = min;
+      valueY = min;
     }
                   
     // The ortho size is half the view height, so adding it puts the path on the bottom edge of the
     // view. Example: 50 + 125 gives a centre Y of 175.
-    diff += CCamera2D.m_instanceUnityCamera.orthographicSize;
-    return diff;
+    valueY += CCamera2D.m_instanceUnityCamera.orthographicSize;
+    return valueY;
   }
 }
