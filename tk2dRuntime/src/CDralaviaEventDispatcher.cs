@@ -110,7 +110,7 @@ public void RemoveAllDralaviaEventListeners(){
  */
 public void DispatchDralaviaEvent( int aEventId ){
   // This overload always sends null as event data.
-  DispatchDralaviaEvent( m_source, aEventId, (object)null );
+  DispatchDralaviaEvent( m_source, aEventId, null );
 }
 
 /**
