@@ -27,15 +27,15 @@ public class CFadeInComponentAlpha : CFadeInComponentBase {
 		float fSinusPos = (Mathf.PI * 0.5f) + _fPos * Mathf.PI;
 		fSinusPos = Mathf.Sin(fSinusPos) * -0.5f + 0.5f;
 		
-		Color mono = Color.white;
+		Color color = Color.white;
 
 		for(int i = 0; i < m_Materials.Count; ++i)
 		{
 			// The shader must expose a _ColorFactor color. Only alpha is replaced, and RGB is
 			// kept.
-			mono = m_Materials[i].GetColor("_ColorFactor");
-			mono.a = fSinusPos;
-			m_Materials[i].SetColor("_ColorFactor", mono);
+			color = m_Materials[i].GetColor("_ColorFactor");
+			color.a = fSinusPos;
+			m_Materials[i].SetColor("_ColorFactor", color);
 		}
 	}
 }

@@ -31,9 +31,9 @@ public class CFadeInComponentPosition : CFadeInComponentBase
 			{
 				// With a parent, the point is taken to world space before the aspect translation
 				// and then set as world position.
-				Vector3	debugPos = transform.parent.TransformPoint(newPos);
-				debugPos = CGuiManager.Instance.GetTranslatedPosition(debugPos);
-				transform.position = debugPos;
+				Vector3	worldPos = transform.parent.TransformPoint(newPos);
+				worldPos = CGuiManager.Instance.GetTranslatedPosition(worldPos);
+				transform.position = worldPos;
 			}
 		}
 	}
