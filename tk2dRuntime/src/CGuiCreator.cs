@@ -35,9 +35,9 @@ public class CGuiCreator
         guiCam.isOrthoGraphic = true;
         // Orthographic size is half the visible height, so 384 shows 768 world units vertically:
         // one unit per pixel at the 768 target height set below.
-        guiCam.orthographicSize = 384;
+        guiCam.orthographicSize = CGlobalsBase.GUIOrthoSize;
         // Cameras with a lower depth render first, so this GUI camera draws over them.
-        guiCam.depth = 20;
+        guiCam.depth = CGlobalsBase.LayoutCameraDepthDefault;
 
         var goElement = new GameObject("GuiNull");
         goElement.transform.parent = go.transform;
@@ -53,8 +53,8 @@ public class CGuiCreator
         // These values must agree with the orthographic size above; otherwise the helper scales
         // sprites away from one pixel per unit.
         ppHelper.collectionOrthoSize = 1.0f;
-        ppHelper.collectionTargetHeight = 768;
-        ppHelper.targetResolutionHeight = 768f;
+        ppHelper.collectionTargetHeight = CGlobalsBase.TargetScreenY;
+        ppHelper.targetResolutionHeight = CGlobalsBase.TargetScreenY;
 
         return go;
     }

@@ -69,7 +69,7 @@ public class CLogicShowError : CLogicGui
         m_GoTextBox                 = CGuiCreator.CreateGuiTextBox( GoNull );
         m_TextBox                   = m_GoTextBox.GetComponent< CGuiTextBox >();
         // Sized for a 1024 by 768 layout.
-        m_TextBox.Size              = new Vector3( 1024, 768 );
+        m_TextBox.Size              = new Vector3( CGlobalsBase.TargetScreenX, CGlobalsBase.TargetScreenY );
 
         base.OnStart();
     }
