@@ -410,7 +410,7 @@ public class CInputManager : CDralaviaManagerBase
             prevTouchVec = (Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition) - (Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition);
             // Half the change in finger distance in pixels. Fingers now 200 px apart that were 180
             // px apart give 10; moving together gives a negative value.
-            m_currentZoom = (currentTouchVec.magnitude - prevTouchVec.magnitude) * 0.5f;
+            m_currentZoom = (currentTouchVec.magnitude - prevTouchVec.magnitude) * CGameGlobals.InputZoomCalcFaktor;
 
             // apply zoom
             if (m_currentZoom != 0) 
@@ -475,7 +475,7 @@ public class CInputManager : CDralaviaManagerBase
             // check the scroll panel is selected (null = full screen scroll)
             if (m_ScrollGuiElement == null || CheckScrollAreaContainedInputPosition())
             {
-                preMousePosition = CUnityUtils.GetMousePosNormalized() * 768f;
+                preMousePosition = CUnityUtils.GetMousePosNormalized() * CGlobalsBase.TargetScreenY;
                 m_bPreMousePosition = true;
 
                 bActivatedScrolling = true;
@@ -483,10 +483,10 @@ public class CInputManager : CDralaviaManagerBase
         }
         if (m_bPreMousePosition && Input.GetButton("Fire1"))
         {
-            currentMousePosition = CUnityUtils.GetMousePosNormalized() * 768f;
+            currentMousePosition = CUnityUtils.GetMousePosNormalized() * CGlobalsBase.TargetScreenY;
             // Combined with the 0.02 factor below, the stored delta is 0.6 times the movement
             // since the last frame, e.g. 10 units gives 6.
-            m_deltaPosition = (currentMousePosition - preMousePosition) * 30f;
+            m_deltaPosition = (currentMousePosition - preMousePosition) * CGameGlobals.InputMouseScrollCalcFaktor;
 
             preMousePosition = currentMousePosition;
         }
@@ -569,7 +569,7 @@ public class CInputManager : CDralaviaManagerBase
         if (Input.acceleration.x != 0 || Input.acceleration.y != 0)
         {
             Vector2 temp = Vector2.zero;
-            if (Input.acceleration.y > 0.1f || Input.acceleration.y < -0.1f) temp.x = -Input.acceleration.y;
+            if (Input.acceleration.y > CGameGlobals.InputScrollAccelerationMinValue || Input.acceleration.y < -CGameGlobals.InputScrollAccelerationMinValue) temp.x = -Input.acceleration.y;
 
             // we have an scrolling point
             if (temp.x != 0 || temp.y != 0)
