@@ -85,7 +85,7 @@ public class CGuiManager : CDralaviaManagerBase
 		m_vScreenResolution.x = Screen.width;
 		m_vScreenResolution.y = Screen.height;
 		
-		float targetAspect	= 1024f / 768f;
+		float targetAspect	= (float)CGlobalsBase.TargetScreenX / CGlobalsBase.TargetScreenY;
 		m_fScreenAspect		= m_vScreenResolution.x / m_vScreenResolution.y;
 		
 		// Height stays 384 and width follows the screen aspect. At 1920x1080 the half width
