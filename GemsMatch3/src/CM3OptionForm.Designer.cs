@@ -15,7 +15,7 @@ partial class CM3OptionForm
 
     private void InitializeComponent()
     {
-        this.comboBox1 = new System.Windows.Forms.ComboBox();
+        this.backgroundComboBox = new System.Windows.Forms.ComboBox();
         this.label1 = new System.Windows.Forms.Label();
         this.accept = new System.Windows.Forms.Button();
         this.playTimeComboBox = new System.Windows.Forms.ComboBox();
@@ -26,7 +26,7 @@ partial class CM3OptionForm
         this.sfxCheckBox = new System.Windows.Forms.CheckBox();
         this.speechCheckBox = new System.Windows.Forms.CheckBox();
         this.label5 = new System.Windows.Forms.Label();
-        this.seachBackgrounds = new System.Windows.Forms.Button();
+        this.searchBackgrounds = new System.Windows.Forms.Button();
         this.quitButton = new System.Windows.Forms.Button();
         this.mscTrackBar = new System.Windows.Forms.TrackBar();
         this.sfxTrackbar = new System.Windows.Forms.TrackBar();
@@ -38,15 +38,15 @@ partial class CM3OptionForm
         ((System.ComponentModel.ISupportInitialize)(this.logo)).BeginInit();
         this.SuspendLayout();
         // 
-        // comboBox1
+        // backgroundComboBox
         // 
-        this.comboBox1.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-        this.comboBox1.FormattingEnabled = true;
-        this.comboBox1.Location = new System.Drawing.Point(143, 92);
-        this.comboBox1.Name = "comboBox1";
-        this.comboBox1.Size = new System.Drawing.Size(219, 21);
-        this.comboBox1.Sorted = true;
-        this.comboBox1.TabIndex = 1;
+        this.backgroundComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+        this.backgroundComboBox.FormattingEnabled = true;
+        this.backgroundComboBox.Location = new System.Drawing.Point(143, 92);
+        this.backgroundComboBox.Name = "backgroundComboBox";
+        this.backgroundComboBox.Size = new System.Drawing.Size(219, 21);
+        this.backgroundComboBox.Sorted = true;
+        this.backgroundComboBox.TabIndex = 1;
         // 
         // label1
         // 
@@ -148,15 +148,15 @@ partial class CM3OptionForm
         this.label5.TabIndex = 10;
         this.label5.Text = "Sprachausgabe";
         // 
-        // seachBackgrounds
+        // searchBackgrounds
         // 
-        this.seachBackgrounds.Location = new System.Drawing.Point(12, 119);
-        this.seachBackgrounds.Name = "seachBackgrounds";
-        this.seachBackgrounds.Size = new System.Drawing.Size(350, 23);
-        this.seachBackgrounds.TabIndex = 11;
-        this.seachBackgrounds.Text = "Hintergrundbilder suchen";
-        this.seachBackgrounds.UseVisualStyleBackColor = true;
-        this.seachBackgrounds.Click += new System.EventHandler(this.seachBackgrounds_Click);
+        this.searchBackgrounds.Location = new System.Drawing.Point(12, 119);
+        this.searchBackgrounds.Name = "searchBackgrounds";
+        this.searchBackgrounds.Size = new System.Drawing.Size(350, 23);
+        this.searchBackgrounds.TabIndex = 11;
+        this.searchBackgrounds.Text = "Hintergrundbilder suchen";
+        this.searchBackgrounds.UseVisualStyleBackColor = true;
+        this.searchBackgrounds.Click += new System.EventHandler(this.searchBackgrounds_Click);
         // 
         // quitButton
         // 
@@ -231,7 +231,7 @@ partial class CM3OptionForm
         this.Controls.Add(this.mscTrackBar);
         this.Controls.Add(this.quitButton);
         this.Controls.Add(this.logo);
-        this.Controls.Add(this.seachBackgrounds);
+        this.Controls.Add(this.searchBackgrounds);
         this.Controls.Add(this.label5);
         this.Controls.Add(this.speechCheckBox);
         this.Controls.Add(this.sfxCheckBox);
@@ -241,7 +241,7 @@ partial class CM3OptionForm
         this.Controls.Add(this.label2);
         this.Controls.Add(this.playTimeComboBox);
         this.Controls.Add(this.label1);
-        this.Controls.Add(this.comboBox1);
+        this.Controls.Add(this.backgroundComboBox);
         this.Controls.Add(this.accept);
         this.Cursor = System.Windows.Forms.Cursors.Default;
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -267,10 +267,10 @@ partial class CM3OptionForm
     private Button quitButton;
     private CheckBox sfxCheckBox;
     private CheckBox speechCheckBox;
-    private ComboBox comboBox1;
+    private ComboBox backgroundComboBox;
     private PictureBox logo;
     private Label label1;
-    private Button seachBackgrounds;
+    private Button searchBackgrounds;
     private TrackBar mscTrackBar;
     private TrackBar sfxTrackbar;
     private TrackBar speechTrackBar;

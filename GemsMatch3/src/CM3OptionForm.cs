@@ -30,17 +30,17 @@ public partial class CM3OptionForm : Form
     public void RefreshData()
     {
         var img = CM3FinishManager.Instance.Background.Items;
-        this.comboBox1.Items.Clear();
+        this.backgroundComboBox.Items.Clear();
         // The items must be Texture2D, because accept_Click casts the selection to that type.
-        this.comboBox1.Items.AddRange(img.ToArray());
-        this.comboBox1.SelectedItem = CM3FinishManager.Instance.Background.CurrentItem;
-        this.comboBox1.DisplayMember = "name";
+        this.backgroundComboBox.Items.AddRange(img.ToArray());
+        this.backgroundComboBox.SelectedItem = CM3FinishManager.Instance.Background.CurrentItem;
+        this.backgroundComboBox.DisplayMember = "name";
     }
 
     private void accept_Click(object sender, System.EventArgs e)
     {
-        if (this.comboBox1.SelectedItem != null)
-            CM3FinishManager.Instance.Background.ChangeBackground((Texture2D)this.comboBox1.SelectedItem);
+        if (this.backgroundComboBox.SelectedItem != null)
+            CM3FinishManager.Instance.Background.ChangeBackground((Texture2D)this.backgroundComboBox.SelectedItem);
 
         if (this.playTimeComboBox.SelectedItem != null)
             CM3Globals.playTime = (int)this.playTimeComboBox.SelectedItem;
@@ -57,7 +57,7 @@ public partial class CM3OptionForm : Form
         CM3OptionManager.Instance.disposeDialog = true;
     }
 
-    private void seachBackgrounds_Click(object sender, System.EventArgs e)
+    private void searchBackgrounds_Click(object sender, System.EventArgs e)
     {
         OpenFileDialog ofd = new OpenFileDialog();
         ofd.Filter = "Image Files (*.png) | *.png";

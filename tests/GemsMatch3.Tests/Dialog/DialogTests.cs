@@ -66,7 +66,7 @@ namespace Game.Tests.Dialog
             Assert.True(Ctl<CheckBox>("sfxCheckBox").Checked);
             Assert.Equal(40, Ctl<TrackBar>("sfxTrackbar").Value);
             Assert.Equal(100, Ctl<TrackBar>("mscTrackBar").Value);
-            Assert.Equal(other, ((Texture2D)Ctl<ComboBox>("comboBox1").SelectedItem).name);
+            Assert.Equal(other, ((Texture2D)Ctl<ComboBox>("backgroundComboBox").SelectedItem).name);
             Assert.Equal(GemsMatch3.Properties.Resources.logo2.GetPixel(1, 1), ((Bitmap)Ctl<PictureBox>("logo").Image).GetPixel(1, 1));
         }
 
@@ -95,7 +95,7 @@ namespace Game.Tests.Dialog
 
             CM3FinishManager.Instance.Background.LoadPNGsAsBackgrounds(new[] { Path.GetFullPath("Wald.png"), Path.GetFullPath("Nachthimmel.png") });
             Options.RefreshData();
-            Texture2D[] items = Ctl<ComboBox>("comboBox1").Items.Cast<Texture2D>().ToArray();
+            Texture2D[] items = Ctl<ComboBox>("backgroundComboBox").Items.Cast<Texture2D>().ToArray();
             Assert.Equal(new[] { "Nachthimmel", "Sonnenaufgang", "Wald" }, items.Select(t => t.name));
             Assert.Equal(16, items[2].width);
             Assert.NotEqual(16, items[0].width);
@@ -110,7 +110,7 @@ namespace Game.Tests.Dialog
             Run("key ctrl+O");
             Assert.False(UnityEngine.Screen.fullScreen);
             CM3OptionForm form = Options;
-            ComboBox backgrounds = Ctl<ComboBox>("comboBox1");
+            ComboBox backgrounds = Ctl<ComboBox>("backgroundComboBox");
             backgrounds.SelectedItem = backgrounds.Items.Cast<Texture2D>().First(t => t != CM3FinishManager.Instance.Background.CurrentItem);
             Ctl<ComboBox>("playTimeComboBox").SelectedItem = 60;
             Ctl<CheckBox>("speechCheckBox").Checked = false;
