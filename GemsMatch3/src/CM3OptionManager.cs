@@ -306,7 +306,7 @@ class CM3OptionManager : CDralaviaManagerBase {
 
 	
 	public bool disposeDialog;
-	private bool preFul;
+	private bool preFullscreen;
 	protected override void OnUpdateManager (float aTimeElapsed)
 	{
 		base.OnUpdateManager (aTimeElapsed);
@@ -315,7 +315,7 @@ class CM3OptionManager : CDralaviaManagerBase {
 		if (openDialog == true) {
 			dialog.RefreshData();
 			dialog.Show ();
-			dialog.preFullscreen = preFul;
+			dialog.preFullscreen = preFullscreen;
 			openDialog = false;
 		} else if (disposeDialog && dialog != null && !dialog.IsDisposed) {
 			try {
@@ -349,7 +349,7 @@ class CM3OptionManager : CDralaviaManagerBase {
 		
 		// The fullscreen state is remembered and passed to the form, because the form can only
 		// appear while the game is windowed.
-		preFul = UnityEngine.Screen.fullScreen;
+		preFullscreen = UnityEngine.Screen.fullScreen;
 		UnityEngine.Screen.fullScreen = false;
 		dialog.setLogo (currentLogo);
 
