@@ -12,11 +12,11 @@ public class CM3GameInit : MonoBehaviour
         Application.runInBackground = true;
         Application.targetFrameRate = 60;
         // pick the scene for landscape or portrait
-        int _x = Camera.mainCamera.aspect > 1.0f ? 1 : 2;
+        int level = Camera.mainCamera.aspect > 1.0f ? 1 : 2;
 
-        CDralaviaDebug.Log(Camera.mainCamera.aspect + "," + _x);
+        CDralaviaDebug.Log(Camera.mainCamera.aspect + "," + level);
 
-        Application.LoadLevel(_x);
+        Application.LoadLevel(level);
         DontDestroyOnLoad(this);
     }
 
