@@ -19,10 +19,10 @@ class CM3Button : MonoBehaviour
 
 	void OnMouseDown()
     {	//Don't allow interactions on buttons if player zoom or multiple fingers.
-        const int layerMask = -1;
+        const int pointerId = -1;
         // A single pointer that is not over a UI element is the only input that triggers the
-        // button. The layer mask of -1 checks every layer.
-        if (Input.touchCount < 2 && !EventSystem.current.IsPointerOverGameObject(layerMask))
+        // button. Pointer id -1 is the left mouse button.
+        if (Input.touchCount < 2 && !EventSystem.current.IsPointerOverGameObject(pointerId))
         {
             switch (behavior)
             {
