@@ -77,7 +77,7 @@ class CM3EndscreenManager : CDralaviaManagerBase {
 		Reset ();
 	}
 	
-	private float curserTime = 1.0f;
+	private float cursorTime = 1.0f;
 	protected override void OnUpdateManager (float aTimeElapsed) {
 		base.OnUpdateManager (aTimeElapsed);
 		
@@ -126,11 +126,11 @@ class CM3EndscreenManager : CDralaviaManagerBase {
 				// second period, and is hidden once the name is full.
 				name = name.Substring(0, name.Length > CM3Globals.highscoreNameLength ? CM3Globals.highscoreNameLength : name.Length);
 				CInputManager.Instance.KeyboardText = name;
-				m_EnterName.text = name + ((name.Length == CM3Globals.highscoreNameLength || curserTime <= 0.5) ? "" : "|");
+				m_EnterName.text = name + ((name.Length == CM3Globals.highscoreNameLength || cursorTime <= 0.5) ? "" : "|");
 				currentTime = 0;
-				curserTime -= aTimeElapsed;
-				if (curserTime < 0) {
-					curserTime = 1;
+				cursorTime -= aTimeElapsed;
+				if (cursorTime < 0) {
+					cursorTime = 1;
 				}
 				break;
 			case ESState.HighScore:
@@ -172,12 +172,12 @@ class CM3EndscreenManager : CDralaviaManagerBase {
 		sumText.gameObject.SetActive(false);
 		continueGO.SetActive(false);
 		
-		RetriveInformations();
+		RetrieveInformations();
 		
 		currentTime = CM3Globals.endscreenTimeBetweenPointsAppear;
 	}
 	
-	private void RetriveInformations () {
+	private void RetrieveInformations () {
 		pointSum = 0;
 		
 		int secsLeft = CM3GameProgressManager.Instance.TimeLeft;
@@ -188,13 +188,13 @@ class CM3EndscreenManager : CDralaviaManagerBase {
 		pointSum += points;
 			
 		for (int i=0; i<3; i++) {
-			RetriveComboInformation(i);
+			RetrieveComboInformation(i);
 		}
 		
 		sumText.text = String.Format(sumTextFormat, pointSum);
 	}
 	
-	private void RetriveComboInformation (int comboNumber) {
+	private void RetrieveComboInformation (int comboNumber) {
 		var ccs = CM3GameProgressManager.Instance.ComboStatistics[comboNumber];
 		// Copies values into the end screen's own statistics, so the progress manager's array can
 		// be reset without affecting the display.
