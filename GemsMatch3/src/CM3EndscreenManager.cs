@@ -64,8 +64,8 @@ class CM3EndscreenManager : CDralaviaManagerBase {
 		}
 
 		comboStatistics		= new CM3GameProgressManager.CM3ComboStatistics[3];
-		// The first constructor arguments, 5, 4 and 1, are passed to CM3ComboStatistics with no
-		// explanation here. Index 0 is the 3-combo row, matching combos[0].
+		// The first constructor arguments, 5, 4 and 1, are the numbers of items for combos 3, 4
+		// and 5. Index 0 is the 3-combo row, matching combos[0].
 		comboStatistics[0]	= new CM3GameProgressManager.CM3ComboStatistics(5,GameObject.Find ("ScenePrefab/TheBoard/GameObject/Endscreen/3Combo").transform);
 		comboStatistics[1]	= new CM3GameProgressManager.CM3ComboStatistics(4,GameObject.Find ("ScenePrefab/TheBoard/GameObject/Endscreen/4Combo").transform);		
 		comboStatistics[2]	= new CM3GameProgressManager.CM3ComboStatistics(1,GameObject.Find ("ScenePrefab/TheBoard/GameObject/Endscreen/5Combo").transform);				
