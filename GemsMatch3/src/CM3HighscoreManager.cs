@@ -90,8 +90,7 @@ class CM3HighscoreManager : CDralaviaManagerBase
             {
                 var go = (GameObject)Object.Instantiate(Resources.Load("Prefabs/HighscoreEntry"));
                 go.transform.parent = highscoreList;
-                // The offset matches highscoreListDistance.y but is written as the literal -6.6.
-                go.transform.localPosition = new Vector3(0, i * -6.6f);
+                go.transform.localPosition = new Vector3(0, i * highscoreListDistance.y);
                 // we seems to have a parent scale which changes the local scale of ourself
                 // so we just reset it
                 go.transform.localScale = Vector3.one;
