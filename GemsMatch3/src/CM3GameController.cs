@@ -815,15 +815,15 @@ public class CM3GameController : CDralaviaManagerBase
 		}
 		
 		// Rounds first so small drift from animation does not count as a wrong cell.
-		int xxx = Mathf.RoundToInt(go.transform.localPosition.x);
-		int yyy = Mathf.RoundToInt(go.transform.localPosition.y);
+		int roundedX = Mathf.RoundToInt(go.transform.localPosition.x);
+		int roundedY = Mathf.RoundToInt(go.transform.localPosition.y);
 		
-		if (xxx != x)
+		if (roundedX != x)
 		{
 			go.transform.localPosition = new Vector3(x, y, go.transform.localPosition.z);
 			CDralaviaDebug.LogWarning("Wrong x, correcting " + go.transform.localPosition.x + " to " + x);
 		}
-		if (yyy != y)
+		if (roundedY != y)
 		{
 			go.transform.localPosition = new Vector3(x, y, go.transform.localPosition.z);
 			CDralaviaDebug.LogWarning("Wrong y, correcting " + go.transform.localPosition.y + " to " + y);
