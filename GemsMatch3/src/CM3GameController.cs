@@ -983,7 +983,7 @@ public class CM3GameController : CDralaviaManagerBase
 
 		markedForRemoval = new bool[boardSize, boardSize];
 
-		int newest = 0;
+		int longestRun = 0;
 
 		//// horizontal
 		for(int i = 0; i < boardSize; i++)
@@ -1015,7 +1015,7 @@ public class CM3GameController : CDralaviaManagerBase
 							markedForRemoval[k,i] = true;
 							backgroundTiles[k,i].FadeIn();
 						}
-						newest = (newest > inLine) ? newest : inLine;
+						longestRun = (longestRun > inLine) ? longestRun : inLine;
 						 
 					}
 					inLine = 1;
@@ -1031,7 +1031,7 @@ public class CM3GameController : CDralaviaManagerBase
 						markedForRemoval[k,i] = true;
 						backgroundTiles[k,i].FadeIn();
 					}
-					newest = (newest > inLine) ? newest : inLine;
+					longestRun = (longestRun > inLine) ? longestRun : inLine;
 				}
 			}
 		}
@@ -1061,7 +1061,7 @@ public class CM3GameController : CDralaviaManagerBase
 							markedForRemoval[i,k] = true;
 							backgroundTiles[i,k].FadeIn();
 						}
-						newest = (newest > inLine) ? newest : inLine;
+						longestRun = (longestRun > inLine) ? longestRun : inLine;
 					}
 					inLine = 1;
 					starting = j;
@@ -1075,7 +1075,7 @@ public class CM3GameController : CDralaviaManagerBase
 						markedForRemoval[i,k] = true;
 						backgroundTiles[i,k].FadeIn();
 					}
-					newest = (newest > inLine) ? newest : inLine;
+					longestRun = (longestRun > inLine) ? longestRun : inLine;
 				}
 			}
 		}
@@ -1100,7 +1100,7 @@ public class CM3GameController : CDralaviaManagerBase
 		
 		canSwap = false;
 		
-		CM3AudioHandler.Instance.Play(CM3MatchLevel.GetLevel(newest));
+		CM3AudioHandler.Instance.Play(CM3MatchLevel.GetLevel(longestRun));
 
 		// Counts every window of three or more, so a row of four adds 2 and a row of five adds 3;
 		// callers only test it against zero.
