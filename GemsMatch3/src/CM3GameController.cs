@@ -911,10 +911,10 @@ public class CM3GameController : CDralaviaManagerBase
 	/// second jewel, which is the centre of a run of three. Runs of five or more all use the Combo5
 	/// spawner with the real count.
 	/// </summary>
-	private void ScoreMatch3(int jewels, int start, int end, int lineRow, bool horizontal)
+	private void ScoreMatch3(int jewelCount, int start, int end, int lineRow, bool horizontal)
 	{
 		GameObject equipSpawner = null;
-		switch(jewels)
+		switch(jewelCount)
 		{
 		case 3:
 			equipSpawner = CM3GameProgressManager.Instance.Combo3Statistic.GetRandomEquipmentSpawn();
@@ -924,7 +924,7 @@ public class CM3GameController : CDralaviaManagerBase
 			break;
 		default:
 			equipSpawner = CM3GameProgressManager.Instance.Combo5Statistic.GetRandomEquipmentSpawn();
-			equipSpawner.GetComponent<CM3EquipmentSpawn>().numberJewelsConnected = jewels;
+			equipSpawner.GetComponent<CM3EquipmentSpawn>().numberJewelsConnected = jewelCount;
 			break;
 		}
 		
