@@ -112,7 +112,7 @@ public class CM3BackgroundTile: MonoBehaviour
     }
 
     /// <summary>
-    /// called by BgTileGenerator to init/fade all bgtiles once
+    /// called by CM3GameController when a match lights the tile
     /// </summary>
     public void FadeIn()
     {
@@ -121,7 +121,7 @@ public class CM3BackgroundTile: MonoBehaviour
     }
 
     /// <summary>
-    /// called by BgTileGenerator to init/fade all bgtiles once
+    /// called by CM3FinishManager to fade all bgtiles out once
     /// </summary>
     public void FadeOut()
     {

@@ -274,7 +274,7 @@ class CM3FinishManager : CDralaviaManagerBase
     /// <summary>
     /// accelerate the falling speed of equipments/background tiles
     /// </summary>
-    /// <param name="aTimeElapsed">time in milliseconds since the last frame</param>
+    /// <param name="aTimeElapsed">time in seconds since the last frame</param>
     void AccelerateFallspeed(float aTimeElapsed)
     {
         // The speed grows linearly with time, so the distance fallen grows with the square of the

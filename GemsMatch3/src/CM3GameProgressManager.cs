@@ -11,7 +11,7 @@ using UnityEngine;
 class CM3GameProgressManager : CDralaviaManagerBase
 {
     /// <summary>
-    /// Accessor for the CM3GameProgressManager instance in the CDralaviaMasterWidget.
+    /// Accessor for the CM3GameProgressManager instance in the CDralaviaMasterManager.
     /// </summary>
     public static CM3GameProgressManager Instance
     {
