@@ -815,15 +815,15 @@ public class CM3GameController : CDralaviaManagerBase
 		}
 		
 		// Rounds first so small drift from animation does not count as a wrong cell.
-		int xxx = Mathf.RoundToInt(go.transform.localPosition.x);
-		int yyy = Mathf.RoundToInt(go.transform.localPosition.y);
+		int roundedX = Mathf.RoundToInt(go.transform.localPosition.x);
+		int roundedY = Mathf.RoundToInt(go.transform.localPosition.y);
 		
-		if (xxx != x)
+		if (roundedX != x)
 		{
 			go.transform.localPosition = new Vector3(x, y, go.transform.localPosition.z);
 			CDralaviaDebug.LogWarning("Wrong x, correcting " + go.transform.localPosition.x + " to " + x);
 		}
-		if (yyy != y)
+		if (roundedY != y)
 		{
 			go.transform.localPosition = new Vector3(x, y, go.transform.localPosition.z);
 			CDralaviaDebug.LogWarning("Wrong y, correcting " + go.transform.localPosition.y + " to " + y);
@@ -911,10 +911,10 @@ public class CM3GameController : CDralaviaManagerBase
 	/// second jewel, which is the centre of a run of three. Runs of five or more all use the Combo5
 	/// spawner with the real count.
 	/// </summary>
-	private void ScoreMatch3(int jewels, int start, int end, int lineRow, bool horizontal)
+	private void ScoreMatch3(int jewelCount, int start, int end, int lineRow, bool horizontal)
 	{
 		GameObject equipSpawner = null;
-		switch(jewels)
+		switch(jewelCount)
 		{
 		case 3:
 			equipSpawner = CM3GameProgressManager.Instance.Combo3Statistic.GetRandomEquipmentSpawn();
@@ -924,7 +924,7 @@ public class CM3GameController : CDralaviaManagerBase
 			break;
 		default:
 			equipSpawner = CM3GameProgressManager.Instance.Combo5Statistic.GetRandomEquipmentSpawn();
-			equipSpawner.GetComponent<CM3EquipmentSpawn>().numberJewelsConnected = jewels;
+			equipSpawner.GetComponent<CM3EquipmentSpawn>().numberJewelsConnected = jewelCount;
 			break;
 		}
 		
@@ -983,7 +983,7 @@ public class CM3GameController : CDralaviaManagerBase
 
 		markedForRemoval = new bool[boardSize, boardSize];
 
-		int newest = 0;
+		int longestRun = 0;
 
 		//// horizontal
 		for(int i = 0; i < boardSize; i++)
@@ -1015,7 +1015,7 @@ public class CM3GameController : CDralaviaManagerBase
 							markedForRemoval[k,i] = true;
 							backgroundTiles[k,i].FadeIn();
 						}
-						newest = (newest > inLine) ? newest : inLine;
+						longestRun = (longestRun > inLine) ? longestRun : inLine;
 						 
 					}
 					inLine = 1;
@@ -1031,7 +1031,7 @@ public class CM3GameController : CDralaviaManagerBase
 						markedForRemoval[k,i] = true;
 						backgroundTiles[k,i].FadeIn();
 					}
-					newest = (newest > inLine) ? newest : inLine;
+					longestRun = (longestRun > inLine) ? longestRun : inLine;
 				}
 			}
 		}
@@ -1061,7 +1061,7 @@ public class CM3GameController : CDralaviaManagerBase
 							markedForRemoval[i,k] = true;
 							backgroundTiles[i,k].FadeIn();
 						}
-						newest = (newest > inLine) ? newest : inLine;
+						longestRun = (longestRun > inLine) ? longestRun : inLine;
 					}
 					inLine = 1;
 					starting = j;
@@ -1075,7 +1075,7 @@ public class CM3GameController : CDralaviaManagerBase
 						markedForRemoval[i,k] = true;
 						backgroundTiles[i,k].FadeIn();
 					}
-					newest = (newest > inLine) ? newest : inLine;
+					longestRun = (longestRun > inLine) ? longestRun : inLine;
 				}
 			}
 		}
@@ -1100,7 +1100,7 @@ public class CM3GameController : CDralaviaManagerBase
 		
 		canSwap = false;
 		
-		CM3AudioHandler.Instance.Play(CM3MatchLevel.GetLevel(newest));
+		CM3AudioHandler.Instance.Play(CM3MatchLevel.GetLevel(longestRun));
 
 		// Counts every window of three or more, so a row of four adds 2 and a row of five adds 3;
 		// callers only test it against zero.
