@@ -8,46 +8,46 @@ using System.IO;
 /// </summary>
 public static class CMemoryStreamExtensions
 {
-    public static void WriteToStream(this MemoryStream _stream, int _Value)
+    public static void WriteToStream(this MemoryStream _ms, int _Value)
     {
         byte[] bytes = BitConverter.GetBytes(_Value);
-        _stream.Write(bytes, 0, bytes.Length);
+        _ms.Write(bytes, 0, bytes.Length);
     }
 
-    public static void WriteToStream(this MemoryStream _stream, float _Value)
+    public static void WriteToStream(this MemoryStream _ms, float _Value)
     {
         byte[] bytes = BitConverter.GetBytes(_Value);
-        _stream.Write(bytes, 0, bytes.Length);
+        _ms.Write(bytes, 0, bytes.Length);
     }
 
-    public static void WriteToStream(this MemoryStream _stream, bool _Value)
+    public static void WriteToStream(this MemoryStream _ms, bool _Value)
     {
         byte[] bytes = BitConverter.GetBytes(_Value);
-        _stream.Write(bytes, 0, bytes.Length);
+        _ms.Write(bytes, 0, bytes.Length);
     }
 
-    public static int ReadFromStreamInt(this MemoryStream _stream)
+    public static int ReadFromStreamInt(this MemoryStream _ms)
     {
-        return BitConverter.ToInt32(ReadBytes(_stream, 4), 0);
+        return BitConverter.ToInt32(ReadBytes(_ms, 4), 0);
     }
 
-    public static float ReadFromStreamFloat(this MemoryStream _stream)
+    public static float ReadFromStreamFloat(this MemoryStream _ms)
     {
-        return BitConverter.ToSingle(ReadBytes(_stream, 4), 0);
+        return BitConverter.ToSingle(ReadBytes(_ms, 4), 0);
     }
 
-    public static bool ReadFromStreamBool(this MemoryStream _stream)
+    public static bool ReadFromStreamBool(this MemoryStream _ms)
     {
-        return BitConverter.ToBoolean(ReadBytes(_stream, 1), 0);
+        return BitConverter.ToBoolean(ReadBytes(_ms, 1), 0);
     }
 
     /// <summary>
     /// Throws EndOfStreamException when fewer bytes are left than the value needs.
     /// </summary>
-    private static byte[] ReadBytes(MemoryStream _stream, int _Count)
+    private static byte[] ReadBytes(MemoryStream _ms, int _Count)
     {
         byte[] bytes = new byte[_Count];
-        if (_stream.Read(bytes, 0, _Count) != _Count)
+        if (_ms.Read(bytes, 0, _Count) != _Count)
             throw new EndOfStreamException("MemoryStream ends before the value");
         return bytes;
     }
