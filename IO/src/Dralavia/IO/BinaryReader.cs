@@ -14,12 +14,12 @@ namespace Dralavia.IO
         /// <summary>
         ///     コンストラクタ
         /// </summary>
-        /// <param name="_Stream">メモリストリーム</param>
-        public BinaryReader(MemoryStream _Stream)
+        /// <param name="_MS">メモリストリーム</param>
+        public BinaryReader(MemoryStream _MS)
         {
             // The stream is stored by reference, so its position is shared with any other code
             // that uses the same stream.
-            m_BaseStream = _Stream;
+            m_BaseStream = _MS;
         }
 
         /// <summary>
