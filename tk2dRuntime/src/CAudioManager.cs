@@ -144,26 +144,26 @@ public class CAudioManager : CDralaviaManagerBase {
     /// Layout: the category count as int, then volume (float) and mute (bool) per category in enum
     /// order. DeSerialize reads exactly this order.
     /// </summary>
-    public void Serialize(MemoryStream _stream)
+    public void Serialize(MemoryStream _ms)
     {
-        _stream.WriteToStream(m_NumberOfAudioTypes);
+        _ms.WriteToStream(m_NumberOfAudioTypes);
         for (int i = 0; i < m_NumberOfAudioTypes; ++i)
         {
-            _stream.WriteToStream(m_CategoryVolumes[i]);
-            _stream.WriteToStream(m_CategoryMutes[i]);
+            _ms.WriteToStream(m_CategoryVolumes[i]);
+            _ms.WriteToStream(m_CategoryMutes[i]);
         }
     }
 
-    public void DeSerialize(MemoryStream _stream)
+    public void DeSerialize(MemoryStream _ms)
     {
         // The stored count must not exceed the current number of categories, because each index is
         // used on the per-category arrays. Values pass through the setters, so volumes are clamped
         // again and loaded audios update at once.
-        int count = _stream.ReadFromStreamInt();
+        int count = _ms.ReadFromStreamInt();
         for (int i = 0; i < count; ++i)
         {
-            SetCategoryVolume((AudioCategory)i, _stream.ReadFromStreamFloat());
-            SetCategoryMute((AudioCategory)i, _stream.ReadFromStreamBool());
+            SetCategoryVolume((AudioCategory)i, _ms.ReadFromStreamFloat());
+            SetCategoryMute((AudioCategory)i, _ms.ReadFromStreamBool());
         }
     }
 
