@@ -37,7 +37,7 @@ public class CGuiCreator
         // one unit per pixel at the 768 target height set below.
         guiCam.orthographicSize = CGlobalsBase.GUIOrthoSize;
         // Cameras with a lower depth render first, so this GUI camera draws over them.
-        guiCam.depth = CGlobalsBase.LayoutCameraDepthDefault;
+        guiCam.depth = 20;
 
         var goElement = new GameObject("GuiNull");
         goElement.transform.parent = go.transform;
