@@ -78,13 +78,13 @@ public class CLogicManager : CDralaviaManagerBase
 	private List<CLogic> m_PersistentUpdateLogics = new List<CLogic>(4);
   bool m_bRemovingLogic = false;
 
-  //==============================锬?
+  //==============================
 	public static CLogicManager Instance
 	{
 		get { return instance; }
 	}
 
-	//==============================锬?
+	//==============================
   public CLogicManager()
   {
     m_LogicList = new LinkedList<CLogic>();
@@ -93,13 +93,13 @@ public class CLogicManager : CDralaviaManagerBase
     m_LogicInstanceList = new List<string>();
   }
 
-	//==============================锬?
+	//==============================
 	public int NumLogics
 	{
 		get { return m_LogicList.Count; }
 	}
 
-	//==============================锬?
+	//==============================
 	public string GetInfo()
 	{
 		string info = "Active Logics:\n";
@@ -115,13 +115,13 @@ public class CLogicManager : CDralaviaManagerBase
 		return info;
 	}
 	
-	//==============================锬?
+	//==============================
 	protected override void OnAddManager()
 	{
 		instance = this;
 	}    
 	
-	//==============================锬?
+	//==============================
 	protected override void OnRemoveManager()
 	{
 		// Remove all Logics
@@ -139,7 +139,7 @@ public class CLogicManager : CDralaviaManagerBase
 		instance = null;
 	}
 	
-	//==============================锬?
+	//==============================
 	protected override void OnUpdateManager(float aTimeElapsed)
 	{
 		// While the debug logger window is visible the whole frame is skipped, so commands stay
@@ -266,16 +266,16 @@ public class CLogicManager : CDralaviaManagerBase
 		}
 	}
 
-	//==============================锬?
+	//==============================
 
 	#region GETLOGIC_
-	//==============================锬?
+	//==============================
 	public CLogic GetLogic(string _LogicName)
 	{
 		return GetLogic<CLogic>(_LogicName);
 	}
 	
-	//==============================锬?
+	//==============================
 	public T GetLogic<T>() where T : CLogic
 	{
 		foreach(CLogic l in m_LogicList)
@@ -291,7 +291,7 @@ public class CLogicManager : CDralaviaManagerBase
 		return default(T);
 	}
 	
-	//==============================锬?
+	//==============================
 	public List<T> GetLogics<T>() where T : CLogic
 	{
 		List<T> lLogicList = new List<T>(4);
@@ -307,7 +307,7 @@ public class CLogicManager : CDralaviaManagerBase
 		return lLogicList;
 	}
 	
-	//==============================锬?
+	//==============================
 	public T GetLogic<T>(string _LogicName) where T : CLogic
 	{
 		foreach(CLogic l in m_LogicList)
@@ -322,13 +322,13 @@ public class CLogicManager : CDralaviaManagerBase
 		return default(T);
 	}	
 	
-	//==============================锬?
+	//==============================
 	public CLogic GetLogicBySceneName(string _LogicName)
 	{
 		return GetLogicBySceneName<CLogic>(_LogicName);
 	}
 	
-	//==============================锬?
+	//==============================
 	public T GetLogicBySceneName<T>(string _SceneName) where T : CLogic
 	{
 		foreach(CLogic l in m_LogicList)
@@ -342,13 +342,13 @@ public class CLogicManager : CDralaviaManagerBase
 		return default(T);
 	}		
 	
-	//==============================锬?
+	//==============================
 	public CLogic GetLogicByIdentifier(string _LogicName)
 	{
 		return GetLogicByIdentifier<CLogic>(_LogicName);
 	}
 	
-	//==============================锬?
+	//==============================
 	public T GetLogicByIdentifier<T>(string _Identifier) where T : CLogic
 	{
 		foreach(CLogic l in m_LogicList)
@@ -364,19 +364,19 @@ public class CLogicManager : CDralaviaManagerBase
 	#endregion
 	
 	#region ADDLOGIC
-	//==============================锬?
+	//==============================
 	public T AddLogic<T>() where T : CLogic, new()
 	{
 		return AddLogic<T>(null, false);
 	}
 	
-	//==============================锬?
+	//==============================
 	public T AddLogic<T>(CLogicParams _Params) where T : CLogic, new()
 	{
 		return AddLogic<T>(_Params, false);
 	}
 	
-	//==============================锬?
+	//==============================
 	public T AddLogic<T>(CLogicParams _Params, bool _bExclusive) where T : CLogic, new()
 	{
 		// The logic is created and post-constructed immediately, but it only enters the list when
@@ -407,7 +407,7 @@ public class CLogicManager : CDralaviaManagerBase
 		return l as T;
 	}	
 	
-	//==============================锬?
+	//==============================
 	public bool ProcessCommand(CLogicCommand _Command)
 	{
 		if(!m_LogicCommandsBlocked)
@@ -507,19 +507,19 @@ public class CLogicManager : CDralaviaManagerBase
 		return true;
 	}
 	
-	//==============================锬?
+	//==============================
 	public T AddLogicExclusive<T>() where T : CLogic, new()
 	{
 		return AddLogic<T>(null, true);
 	}
 	
-	//==============================锬?
+	//==============================
 	public T AddLogicExclusive<T>(CLogicParams _Params) where T : CLogic, new()
 	{
 		return AddLogic<T>(_Params, true);
 	}
 	
-	//==============================锬?
+	//==============================
 	public void SetLogicExclusive(CLogic _Logic)
 	{
 		m_ExclusiveLogics.AddLast(_Logic);
@@ -528,13 +528,13 @@ public class CLogicManager : CDralaviaManagerBase
 	#endregion // ADDLOGIC
 
 	#region REMOVELOGIC
-	//==============================锬?
+	//==============================
 	public T ChangeLogic<T>(System.Type _oldLogicType) where T : CLogic, new()
 	{
 		return ChangeLogic<T>(_oldLogicType, null);
 	}
 
-	//==============================锬?
+	//==============================
 	public T ChangeLogic<T>(System.Type _oldLogicType, CLogicParams _newLogicParams) where T : CLogic, new()
 	{
 		RemoveLogic(_oldLogicType);
@@ -542,7 +542,7 @@ public class CLogicManager : CDralaviaManagerBase
 		return AddLogic<T>(_newLogicParams);
 	}
 	
-	//==============================锬?
+	//==============================
 	public bool RemoveLogicByIdentifier(string _Identifier)
 	{
 		// Removes directly from the list, bypassing the queue, OnRemove, OnEnd, listeners and the
@@ -550,7 +550,7 @@ public class CLogicManager : CDralaviaManagerBase
 		return m_LogicList.Remove(GetLogicByIdentifier(_Identifier));
 	}
 	
-	//==============================锬?
+	//==============================
 	public void RemoveLogic(CLogic _Logic)
   {
 		foreach(CLogicCommand d in m_LogicCommands)
@@ -567,7 +567,7 @@ public class CLogicManager : CDralaviaManagerBase
 		m_LogicCommands.Add(lCommand);
 	}
 	
-	//==============================锬?
+	//==============================
 	public void RemoveLogicAfter(CLogic _Logic)
 	{
 		foreach(CLogicCommand d in m_LogicCommands)
@@ -593,7 +593,7 @@ public class CLogicManager : CDralaviaManagerBase
 		}
 	}
 	
-	//==============================锬?
+	//==============================
 	private bool iRemoveLogic(CLogic _Logic)
 	{		
 		bool bRemoved = false;
@@ -683,7 +683,7 @@ public class CLogicManager : CDralaviaManagerBase
 		
 		return false;
 	}
-	//==============================锬?
+	//==============================
 
 	public void RemoveLogic(System.Type _logicType)
 	{
@@ -698,7 +698,7 @@ public class CLogicManager : CDralaviaManagerBase
 		}
 	}
 	
-	//==============================锬?
+	//==============================
 	public void RemoveLogicAfter(System.Type _logicType)
 	{
 		foreach(CLogic l in m_LogicList)
@@ -713,7 +713,7 @@ public class CLogicManager : CDralaviaManagerBase
 		CDralaviaDebug.LogError("Did not found logic " + _logicType);
 	}
 	
-	//==============================锬?	
+	//==============================
 	public void RemoveAllLogics()
 	{
 		CLogicCommand lCommand = new CLogicCommand();
@@ -758,7 +758,7 @@ public class CLogicManager : CDralaviaManagerBase
 	
 	#endregion
 	
-	//==============================锬?
+	//==============================
 	public CLogic GetParentLogic(CLogic _Logic)
 	{
 		//iterate over logics from the top, so lower logics do not get into this branch
@@ -778,24 +778,24 @@ public class CLogicManager : CDralaviaManagerBase
 		return null;
 	}	
 	
-	//==============================锬?
+	//==============================
 	public void BlockManager(bool _bBlock)
 	{
 		m_LogicCommandsBlocked = _bBlock;
 	}
 	bool m_LogicCommandsBlocked = false;
 	
-	//==============================锬?
+	//==============================
 	private LinkedList<CLogic> m_ExclusiveLogics;
 	public int NumExclusiveLogics
 	{
 		get { return m_ExclusiveLogics.Count; }
 	}
 	
-	//==============================锬?
+	//==============================
 	List<CLogicCommand> m_LogicCommands;
 	
-	//==============================锬?
+	//==============================
 	List<string> m_LogicInstanceList;
 	
 	public List<string> LogicInstances
